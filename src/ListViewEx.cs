@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 
 
+namespace WelnoTro
+{
 class ListViewEx : System.Windows.Forms.ListView
 {
     public ListViewEx()
@@ -40,4 +42,5 @@ class ListViewEx : System.Windows.Forms.ListView
     {
         base.WndProc(ref m);
     }
+}
 }

@@ -91,6 +91,7 @@ namespace WelnoTro
         /// </summary>
         /// <param name="index"></param>
         /// <returns></returns>
+        [System.Runtime.CompilerServices.IndexerName("ItemAt")]
         public CSnapshotItem this[int index]
         {
             get

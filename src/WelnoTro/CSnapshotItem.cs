@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Xml;
 using System.Runtime.InteropServices;
+using MT_um;
 
 namespace WelnoTro
 {
@@ -32,6 +33,34 @@ namespace WelnoTro
         private Boolean _multiSet;
         private ValueType _id;
         public Boolean State;
+
+        /// <summary>
+        /// Nazwy typow parametru, jakich uzywa odczyt (rozmiar wyniku i bloku).
+        /// </summary>
+        public static class SnapshotTypes
+        {
+            public const Snapshot_type SNPT8BitAnsiCharacter = Snapshot_type.SNTYPE_BOOL;
+            public const Snapshot_type SNPT8BitHexValue = Snapshot_type.SNTYPE_UINT16;
+            public const Snapshot_type SNPT8BitValue = Snapshot_type.SNTYPE_INT16;
+            public const Snapshot_type SNPT16BitHexValue = Snapshot_type.SNTYPE_UINT32;
+            public const Snapshot_type SNPT16BitValue = Snapshot_type.SNTYPE_INT32;
+            public const Snapshot_type SNPT32BitHexValue = Snapshot_type.SNTYPE_UINT64;
+            public const Snapshot_type SNPT32BitValue = Snapshot_type.SNTYPE_INT64;
+            public const Snapshot_type SNPTStandardUTC = Snapshot_type.SNTYPE_FLOAT;
+            public const Snapshot_type SNPTString = Snapshot_type.SNTYPE_STRING;
+            public const Snapshot_type SNPTStringFloat = Snapshot_type.SNTYPE_DOUBLE;
+        }
+
+        /// <summary>
+        /// Przestrzenie urzadzenia: 1 cewki, 2 wejscia binarne, 3 rejestry (holding), 4 rejestry wejsciowe.
+        /// </summary>
+        public enum SnapshotItemSpaces
+        {
+            BinaryOutput = 1,
+            BinaryInput = 2,
+            Counter = 3,
+            AnalogInput = 4
+        }
 
         #region [ FUNCTIONS ]
 
@@ -1069,8 +1098,8 @@ namespace WelnoTro
 
             value = 0;
 
-            // Little: the first byte is least significant, so [0x34,0x12] gives 0x1234. Unknown:
-            // the first byte is most significant, giving 0x3412 for the same bytes. Big: 16-bit
+            // Little: the first byte is least significant, so [0x34,0x12] gives 0x1234. Big:
+            // the first byte is most significant, giving 0x3412 for the same bytes. Mixed: 16-bit
             // pairs are taken from the end, each pair high byte first, with later pairs shifted
             // up, so [0x12,0x34,0x56,0x78] gives 0x56781234.
             if (_rawData.Length <= 8)
@@ -1094,7 +1123,7 @@ namespace WelnoTro
                         while (val1 < j);
                     }
                 }
-                else if (EndianType.Unknown == endian)
+                else if (EndianType.Big == endian)
                 {
                     int val1;
                     int j;
@@ -1108,7 +1137,7 @@ namespace WelnoTro
                         }
                         while (val1 < j);
                 }
-                else if (EndianType.Big == endian)
+                else if (EndianType.Mixed == endian)
                 {
                     int val1;
                     val1 = _rawData.Length - 1;
@@ -1155,7 +1184,7 @@ namespace WelnoTro
                         while (i1 < i2);
                     }
                 }
-                else if (EndianType.Unknown == endian)
+                else if (EndianType.Big == endian)
                 {
                     int i1;
                     i1 = 0;
@@ -1168,7 +1197,7 @@ namespace WelnoTro
                         }
                         while (i1 < i2);
                 }
-                else if (EndianType.Big == endian)
+                else if (EndianType.Mixed == endian)
                 {
                     int i1;
                     i1 = v - 1;

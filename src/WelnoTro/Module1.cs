@@ -3,6 +3,7 @@ using System.Xml;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms.VisualStyles;
+using MT_um;
 
 
 namespace WelnoTro

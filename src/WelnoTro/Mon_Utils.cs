@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using MT_um;
 
 namespace WelnoTro
 {

@@ -30,7 +30,7 @@ namespace WelnoTro
 
             // A tree is built only when the current node is tagged as a monitored device.
             // Otherwise the list is emptied and false is returned.
-            if (CurrentNode != null && CurrentNode.Tag is MtcTag && (CurrentNode.Tag as MtcTag).type == MtcType.MonDevice)
+            if (CurrentNode != null && CurrentNode.Tag is MtcTag && (CurrentNode.Tag as MtcTag).type == MtcType.MTE)
             {
                 TreeNode root = MonTreeView.Nodes.Add(CurrentNode.Text);
                 this.monDataContainer.RootNode = root;

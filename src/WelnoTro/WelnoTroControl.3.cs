@@ -5,7 +5,7 @@ using System.Xml;
 using MT_vc;
 using WelnoTro;
 using System.Drawing;
-using MT_mg;
+using MT_um;
 using System.ComponentModel;
 
 namespace WelnoTro
@@ -831,23 +831,23 @@ namespace WelnoTro
             SetToolbatButtonsState();
 	
             if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.BinaryInputsNode)
-                MonContainer.SelectedTreeNode = SelectedNode.BayInpositForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.BinaryInputsNode;
             else if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.BinaryOutputsNode)
-                MonContainer.SelectedTreeNode = SelectedNode.BayOutputForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.BinaryOutputsNode;
             else if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.AnalogInputsNode)
-                MonContainer.SelectedTreeNode = SelectedNode.AnalogForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.AnalogInputsNode;
             else if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.CountersNode)
-                MonContainer.SelectedTreeNode = SelectedNode.CounterForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.CountersNode;
             else if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.BuildInSnapshotsNode)
-                MonContainer.SelectedTreeNode = SelectedNode.BuildInForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.BuildInSnapshotsNode;
             else if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.FlowSnapshotsNode)
-                MonContainer.SelectedTreeNode = SelectedNode.FlowSnapForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.FlowSnapshotsNode;
             else if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.OneWireSnapshotsNode)
-                MonContainer.SelectedTreeNode = SelectedNode.OneWireForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.OneWireSnapshotsNode;
             else if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.RFIDSnapshotsNode)
-                MonContainer.SelectedTreeNode = SelectedNode.RFIDForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.RFIDSnapshotsNode;
             else if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.AnalogSnapshotsNode)
-                MonContainer.SelectedTreeNode = SelectedNode.AnalogSnapshotForWid;
+                MonContainer.SelectedTreeNode = SelectedNode.AnalogSnapshotsNode;
 
             // With no data container or an empty tree there is nothing to show, so the list is
             // cleared. Otherwise the list is fully rebuilt and a device read is requested so the

@@ -58,7 +58,7 @@ namespace WelnoTro
 			}
 		}
 
-		private CMTcPinXmlNodeItem SearchForPinXmlNodeItem(string name, WelnoTroControl.PINNODETYPE type)
+		private CMTcPinXmlNodeItem SearchForPinXmlNodeItem(string name, PINNODETYPE type)
 		{
 			// The NAME group is greedy and \w also matches digits, so NUMBER gets only the last
 			// digit. Neither group is used in the search below.

@@ -96,7 +96,7 @@ namespace WelnoTro
 		    InitRsStringSent = false;
 
             MtcXml MxCurrentNode = MtcXml.GetMtcXml(CurrentNode);
-            if (MxCurrentNode != null && MxCurrentNode.type == MtcType.FilelNode)
+            if (MxCurrentNode != null && MxCurrentNode.type == MtcType.MTE)
             {
 
                 XmlDocument MXCurrentDoc = MxCurrentNode.DocTag;
@@ -236,7 +236,7 @@ namespace WelnoTro
         }
 
 
-        private void CleanUp()
+        private void ReleaseResources()
         {
             // The splitter position is saved only when the registry key already exists, because it
             // is opened and not created.

@@ -6,6 +6,7 @@ namespace WelnoTro
 	using System.Xml;
 
 	using MT_vc;
+	using MT_um;
 
 	public partial class WelnoTroControl : RightControl
 	{

@@ -1,0 +1,76 @@
+namespace WelnoTro
+{
+    /// <summary>
+    ///     Kolejnosc bajtow w danych urzadzenia (GENERAL/Endian w szablonie).
+    ///     Little: first byte least significant; Big: first byte most significant;
+    ///     Mixed: 16-bit registers high byte first, the first register the low word.
+    /// </summary>
+    public enum EndianType
+    {
+        Little,
+        Big,
+        Mixed,
+        LittleEndian = Little,
+        little = Little,
+        BigEndian = Big,
+        big = Big,
+        SwappedWords = Mixed,
+        swapped = Mixed
+    }
+
+    /// <summary>
+    ///     Podstawa, w jakiej uzytkownik wpisal maske (#D, #H, #B).
+    /// </summary>
+    public enum MaskType
+    {
+        Dec,
+        Hex,
+        Bin
+    }
+
+    /// <summary>
+    ///     Przestrzenie parametru widoku: 1 wyswietlanie (bit), 2 wejscia, 3 wyjscia (rejestry).
+    /// </summary>
+    public enum Misc_types
+    {
+        DISP = 1,
+        IN = 2,
+        OUT = 3
+    }
+
+    /// <summary>
+    ///     Rodzaj pinu sterownika (z tablicy RESOURCE/PINS pliku .mtc).
+    /// </summary>
+    public enum PINNODETYPE
+    {
+        UNKNOWN,
+        INPUT,
+        OUTPUT,
+        MIX,
+        TMS_MODE,
+        PARAMETER,
+        NONE,
+        Unknown,
+        Unresolved,
+        BinaryInput,
+        BinaryOutput,
+        CounterTrigger,
+        SyncMaster
+    }
+
+    /// <summary>
+    ///     Ostatnio wybrana grupa zasobow w drzewie; 0 oznacza, ze zadna nie byla wybrana.
+    /// </summary>
+    public enum SelectedNode
+    {
+        BinaryInputsNode = 1,
+        BinaryOutputsNode,
+        CountersNode,
+        AnalogInputsNode,
+        BuildInSnapshotsNode,
+        FlowSnapshotsNode,
+        OneWireSnapshotsNode,
+        RFIDSnapshotsNode,
+        AnalogSnapshotsNode
+    }
+}
