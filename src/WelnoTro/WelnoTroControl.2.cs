@@ -32,6 +32,8 @@ namespace WelnoTro
             // Otherwise the list is emptied and false is returned.
             if (CurrentNode != null && CurrentNode.Tag is MtcTag && (CurrentNode.Tag as MtcTag).type == MtcType.MTE)
             {
+                // Pins of the device's configuration: rows whose pin mode differs from its default turn yellow.
+                ReadMTcPinNodesList();
                 TreeNode root = MonTreeView.Nodes.Add(CurrentNode.Text);
                 this.monDataContainer.RootNode = root;
                 MonTreeView.SelectedNode = root;

@@ -54,19 +54,25 @@ namespace MT_vc
             cm_dll = lLink.PluginMenu;
             if (localToolBar != null && lLink.TopBar != null)
             {
-                ToolStripItem[] buttons = new ToolStripItem[localToolBar.Items.Count];
-                localToolBar.Items.CopyTo(buttons, 0);
-                pluginButtons.AddRange(buttons);
                 lLink.TopBar.Items.Add(new ToolStripSeparator());
-                lLink.TopBar.Items.AddRange(buttons);
+                while (localToolBar.Items.Count > 0)
+                {
+                    ToolStripItem button = localToolBar.Items[0];
+                    localToolBar.Items.RemoveAt(0);
+                    lLink.TopBar.Items.Add(button);
+                    pluginButtons.Add(button);
+                }
                 lLink.TopBar.ItemClicked += TopBar_ItemClicked;
                 localToolBar.Visible = false;
             }
             if (localContextMenu != null && cm_dll != null)
             {
-                ToolStripItem[] items = new ToolStripItem[localContextMenu.Items.Count];
-                localContextMenu.Items.CopyTo(items, 0);
-                cm_dll.DropDownItems.AddRange(items);
+                while (localContextMenu.Items.Count > 0)
+                {
+                    ToolStripItem item = localContextMenu.Items[0];
+                    localContextMenu.Items.RemoveAt(0);
+                    cm_dll.DropDownItems.Add(item);
+                }
             }
         }
 
