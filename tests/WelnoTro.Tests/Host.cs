@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using WelnoTroHost;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WelnoTro.Tests
+{
+    /// <summary>The stand-in host's window on a fresh copy of the sample project, as the start program opens it.</summary>
+    public sealed class Host : IDisposable
+    {
+        public static readonly string BaseDir = AppDomain.CurrentDomain.BaseDirectory;
+        public readonly HostWindow Window;
+        public readonly string MtcFile;
+
+        public Host(string mtcFile = null)
+        {
+            Registry.CurrentUser.CreateSubKey(Program.SettingsKey).Close();
+            // As in a new run of the program: no group was picked before.
+            MonContainer.SelectedTreeNode = default(SelectedNode);
+            MtcFile = mtcFile ?? Program.CopySample(Path.Combine(BaseDir, "Sample"));
+            Window = new HostWindow(MtcFile, Path.Combine(BaseDir, "Templates"));
+            Window.Show();
+            Pump(300);
+        }
+
+        public WelnoTroControl Monitor { get { return Window.Monitor; } }
+        public TreeView Tree { get { return Field<TreeView>(Monitor, "MonTreeView"); } }
+        public ListView List { get { return Field<ListView>(Monitor, "RightListView"); } }
+        public MonContainer Data { get { return Field<MonContainer>(Monitor, "monDataContainer"); } }
+        public string UserFile { get { return Path.ChangeExtension(MtcFile, ".mtv"); } }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        public static object Call(object owner, string name, params object[] args)
+        {
+            return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
+        }
+
+        /// <summary>Runs the window's messages for a while.</summary>
+        public static void Pump(int ms)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>Runs the window's messages until the condition holds (false after the time-out).</summary>
+        public static bool PumpUntil(Func<bool> condition, int ms = 8000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > ms)
+                    return false;
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return true;
+        }
+
+        /// <summary>Selects a node of the plug-in's tree by its path of texts.</summary>
+        public TreeNode Select(params string[] path)
+        {
+            TreeNode node = null;
+            TreeNodeCollection nodes = Tree.Nodes;
+            foreach (string text in path)
+            {
+                node = null;
+                foreach (TreeNode n in nodes)
+                    if (n.Text == text)
+                        node = n;
+                Assert.True(node != null, "no node " + text);
+                nodes = node.Nodes;
+            }
+            Tree.SelectedNode = node;
+            Pump(50);
+            return node;
+        }
+
+        /// <summary>The list's rows, each its cells joined by '|'.</summary>
+        public string[] Rows()
+        {
+            string[] rows = new string[List.Items.Count];
+            for (int i = 0; i < rows.Length; i++)
+            {
+                ListViewItem item = List.Items[i];
+                string[] cells = new string[item.SubItems.Count];
+                for (int j = 0; j < cells.Length; j++)
+                    cells[j] = item.SubItems[j].Text;
+                rows[i] = string.Join("|", cells);
+            }
+            return rows;
+        }
+
+        public void Dispose()
+        {
+            Window.Close();
+            Window.Dispose();
+            Pump(50);
+        }
+    }
+}
