@@ -303,10 +303,10 @@ namespace WelnoTro
             if (rtuData.Data != null)
             {
               CMonitorValue cmonitorValue = new CMonitorValue(rtuData.Data, this.monDataContainer.Endian);
-              // A signed value is sign-extended into the uint field. For example, a raw register
-              // of 0xFFFF becomes -1 and is stored as 0xFFFFFFFF.
+              // A signed value is sign-extended into the long field. For example, a raw register
+              // of 0xFFFF becomes -1.
               if (analogInput.Signed)
-                analogInput.Value = (uint) cmonitorValue.asInt16;
+                analogInput.Value = cmonitorValue.asInt16;
               else
                 analogInput.Value = (uint) cmonitorValue.asUInt16;
               analogInput.NoError = true;

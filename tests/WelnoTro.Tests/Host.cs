@@ -90,6 +90,15 @@ namespace WelnoTro.Tests
             return node;
         }
 
+        /// <summary>Clicks a button of the host's top bar: its ItemClicked, as a click of the mouse raises it.</summary>
+        public void ClickTopBar(ToolStripItem button)
+        {
+            Assert.Same(Window.TopBar, button.Owner);
+            typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(Window.TopBar, new object[] { new ToolStripItemClickedEventArgs(button) });
+            button.PerformClick();
+        }
+
         /// <summary>The list's rows, each its cells joined by '|'.</summary>
         public string[] Rows()
         {
