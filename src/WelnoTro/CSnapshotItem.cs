@@ -238,6 +238,8 @@ namespace WelnoTro
                             break;
                         case Snapshot_type.Single: fmask = 0xFFFFFFFF;
                             break;
+                        case Snapshot_type.Double: fmask = 0xFFFFFFFFFFFFFFFF;
+                            break;
                         default: throw new Exception("Unknown snapshot typ");
                     }
                     // Parses the stored string only to find out which base it used, so the rebuilt
@@ -730,8 +732,8 @@ namespace WelnoTro
             set { oNode = value; }
         }
         /// <summary>
-        /// The mask is adapted before eType changes. With a full mask, switching to Double or
-        /// Unknown throws.
+        /// The mask is adapted before eType changes. With a full mask, switching to Unknown
+        /// throws.
         /// </summary>
         public Snapshot_type Type
         {

@@ -242,6 +242,7 @@ namespace WelnoTro
                     SnapshotItemInTag.MaskString = SnapshotItemInTag.MaskString;//refresh Bool interpretation
 
                     SaveReprToXml(SnapshotItemInTag.Node, SnapshotItemInTag.Repr);
+                    Mon_Utils.SaveMaskToXml(SnapshotItemInTag.Node, SnapshotItemInTag.MaskString);
                     SnapshotTypeToXml(SnapshotItemInTag);
 
                     monDataContainer.Save();
@@ -370,6 +371,8 @@ namespace WelnoTro
                     }
                     //reset mask
                     snItem.MaskString = snItem.MaskString;
+                    Mon_Utils.SaveMaskToXml(snItem.Node, snItem.MaskString);
+                    monDataContainer.Save();
 
                     BuildListViewView(MonTreeView.SelectedNode, true);
                 }
@@ -431,6 +434,9 @@ namespace WelnoTro
                     CSnapshotContainer newContainer = new CSnapshotContainer();
                     monDataContainer.UserSnapshots.Insert(currentIndex, newContainer);
                     monDataContainer.SnapshotContainerDefaultValues(newContainer, AppTxt("txtMon.Widok"));
+                    // The new view's node was appended; the file keeps the views in the tree's order.
+                    Mon_Utils.SaveCollectionsCollectionToXml(monDataContainer.UserSnapshots, monDataContainer.XmlSnapshotsContainerParentNode);
+                    monDataContainer.Save();
                     BuildTreeViewSnapshotsStruct();
                 }
             }
@@ -665,6 +671,9 @@ namespace WelnoTro
                         monDataContainer.Save();
 
                         BuildTreeViewSnapshotsStruct();
+                        // The rebuilt tree selects the dragged view again.
+                        foreach (TreeNode viewNode in monDataContainer.SnapshotsNode.Nodes)
+                            if (viewNode.Tag == dragFromNode.Tag) MonTreeView.SelectedNode = viewNode;
                         BuildListViewView(MonTreeView.SelectedNode, /*Refresh*/ false);
 
                         //Save container order in sva.xml
@@ -697,9 +706,6 @@ namespace WelnoTro
                         fromContainer.Remove(snItem);
                         toContainer.Add(snItem);
                         BuildListViewView(MonTreeView.SelectedNode, /*Refresh*/ false);
-
-                        //prepare to next drop
-                        e.Data.SetData(null);
                     }
 
                     //Save snapshot in sva XML

@@ -71,6 +71,21 @@ namespace WelnoTro
 						}
 					}
 
+					// Friendly name of a resource
+					if ((ColNumber == 0) && ((MonTreeView.SelectedNode == monDataContainer.BinaryInputsNode) || (MonTreeView.SelectedNode == monDataContainer.BinaryOutputsNode) ||
+						(MonTreeView.SelectedNode == monDataContainer.CountersNode) || (MonTreeView.SelectedNode == monDataContainer.AnalogInputsNode)))
+					{
+						if (item.Tag is CBinaryIOItem) textEdit.Text = (item.Tag as CBinaryIOItem).FriendlyName;
+						else if (item.Tag is CCounterItem) textEdit.Text = (item.Tag as CCounterItem).FriendlyName;
+						else textEdit.Text = (item.Tag as CAIItem).FriendlyName;
+						textEdit.Left = item.Bounds.Left + 3;
+						textEdit.Top = item.Bounds.Top + 2;
+						textEdit.Width = RightListView.Columns[0].Width - 3;
+						textEdit.Visible = true;
+						EditedItem = item;
+						textEdit.Focus();
+					}
+
 					// Binary I/O data
 					if ((MonTreeView.SelectedNode == monDataContainer.BinaryInputsNode) || (MonTreeView.SelectedNode == monDataContainer.BinaryOutputsNode))
 					{

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -26,6 +27,10 @@ namespace WelnoTro.Tests
             MonContainer.SelectedTreeNode = default(SelectedNode);
             MtcFile = mtcFile ?? Program.CopySample(Path.Combine(BaseDir, "Sample"));
             Window = new HostWindow(MtcFile, Path.Combine(BaseDir, "Templates"));
+            // Every column of a view in sight on the screen, as a user scrolls to it.
+            Window.StartPosition = FormStartPosition.Manual;
+            Window.Location = new Point(0, 0);
+            Window.Width = 1270;
             Window.Show();
             Pump(300);
         }
@@ -97,6 +102,53 @@ namespace WelnoTro.Tests
             typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(Window.TopBar, new object[] { new ToolStripItemClickedEventArgs(button) });
             button.PerformClick();
+        }
+
+        /// <summary>Ends an edit as the user does, back in the list (the editors' Return key does the same).</summary>
+        public void Commit()
+        {
+            List.Focus();
+            Pump(50);
+        }
+
+        /// <summary>Double-clicks a cell of the list as the user does: the pointer on it, then the event.</summary>
+        public void DoubleClick(int row, int column)
+        {
+            Rectangle cell = List.Items[row].SubItems[column].Bounds;
+            Point pointer = List.PointToScreen(new Point(cell.Left + 3, cell.Top + cell.Height / 2));
+            Cursor.Position = pointer;
+            Assert.True(PumpUntil(() => Control.MousePosition == pointer, 2000));
+            Call(Monitor, "RightListView_DoubleClick", List, EventArgs.Empty);
+        }
+
+        /// <summary>Lets the next dialog that opens (a message box, the collection window) be answered.</summary>
+        public static void Answer(Action<Form> answer)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                    if (form.Modal)
+                    {
+                        timer.Stop();
+                        timer.Dispose();
+                        answer(form);
+                        return;
+                    }
+            };
+            timer.Start();
+        }
+
+        /// <summary>Clicks the dialog's button with that text.</summary>
+        public static void Press(Form dialog, string text)
+        {
+            foreach (Control control in dialog.Controls)
+                if (control is Button && control.Text == text)
+                {
+                    ((Button)control).PerformClick();
+                    return;
+                }
+            Assert.Fail("no button " + text);
         }
 
         /// <summary>The list's rows, each its cells joined by '|'.</summary>

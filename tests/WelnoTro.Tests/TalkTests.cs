@@ -149,14 +149,6 @@ namespace WelnoTro.Tests
             }
         }
 
-        /// <summary>Double-clicks a cell of the list as the user does: the pointer on it, then the event.</summary>
-        private static void DoubleClick(Host host, int row, int column)
-        {
-            Rectangle cell = host.List.Items[row].SubItems[column].Bounds;
-            Cursor.Position = host.List.PointToScreen(new Point(cell.Left + 3, cell.Top + cell.Height / 2));
-            Host.Call(host.Monitor, "RightListView_DoubleClick", host.List, EventArgs.Empty);
-        }
-
         [Fact]
         public void DoubleClickOnABinaryOutputTogglesTheCoil()
         {
@@ -166,7 +158,7 @@ namespace WelnoTro.Tests
                 Refresh(host);
                 AssertRows(host, "Q1|1|On", "Q2|0|Off");
 
-                DoubleClick(host, 1, 1);
+                host.DoubleClick(1, 1);
                 Assert.True(Host.PumpUntil(() => host.Monitor.transfer.Device[1, 1] == 1));
                 AssertRows(host, "Q1|1|On", "Q2|1|On");
             }
@@ -183,13 +175,13 @@ namespace WelnoTro.Tests
                 AssertRows(host, "Pump running|Bi Out|0#D|BOOL||Dec|Running|Running", "Door|Bi In|0#D|BOOL||Dec|Open|Open",
                                  "Set point|Hold Reg.|13#D|UINT16|FFFF#H|Dec|42", "Level|Inp. Reg.|0#D|UINT16|FFFF#H|Dec|512");
 
-                DoubleClick(host, 0, 6);   // space 1: toggles
+                host.DoubleClick(0, 6);   // space 1: toggles
                 Assert.True(Host.PumpUntil(() => device[1, 0] == 0));
 
                 TextBox edit = Host.Field<TextBox>(host.Monitor, "uiSnapshotNewValueTextEdit");
                 foreach (var typed in new[] { Tuple.Create("1234", 1234), Tuple.Create("7B#H", 0x7B) })
                 {
-                    DoubleClick(host, 2, 6);   // space 3: the value editor
+                    host.DoubleClick(2, 6);   // space 3: the value editor
                     Assert.True(edit.Visible);
                     edit.Text = typed.Item1;
                     Host.Call(host.Monitor, "uiSnapshotNewValueTextEdit_Leave", edit, EventArgs.Empty);
@@ -198,7 +190,7 @@ namespace WelnoTro.Tests
 
                 host.Select("Pump station", "Views", "Registers");
                 AssertRows(host, "Flow rate|Hold Reg.|12C#H|FLOAT|FFFFFFFF#H|Dec|12.5");
-                DoubleClick(host, 0, 6);
+                host.DoubleClick(0, 6);
                 edit.Text = (3.5f).ToString();
                 Host.Call(host.Monitor, "uiSnapshotNewValueTextEdit_Leave", edit, EventArgs.Empty);
                 Assert.True(Host.PumpUntil(() => device[3, 300] == 0x4060 && device[3, 301] == 0));
