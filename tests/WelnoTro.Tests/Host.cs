@@ -130,13 +130,24 @@ namespace WelnoTro.Tests
                 foreach (Form form in Application.OpenForms)
                     if (form.Modal)
                     {
-                        timer.Stop();
-                        timer.Dispose();
+                        StopAnswering();
                         answer(form);
                         return;
                     }
             };
+            StopAnswering();
+            answering = timer;
             timer.Start();
+        }
+
+        private static System.Windows.Forms.Timer answering;
+
+        /// <summary>No answer waits for a later test's dialog.</summary>
+        private static void StopAnswering()
+        {
+            if (answering != null)
+                answering.Dispose();
+            answering = null;
         }
 
         /// <summary>Clicks the dialog's button with that text.</summary>
@@ -168,6 +179,7 @@ namespace WelnoTro.Tests
 
         public void Dispose()
         {
+            StopAnswering();
             Window.Close();
             Window.Dispose();
             Pump(50);
