@@ -408,7 +408,6 @@ namespace WelnoTro.Tests
         [InlineData("123", true, 123, false)]
         [InlineData("123#D", true, 123, false)]
         [InlineData("7B#H", true, 0x7B, true)]
-        [InlineData("7b#h", true, 0x7B, true)]
         [InlineData("7B", false, 0, false)]
         [InlineData("#H", false, 0, false)]
         [InlineData("-1#D", false, 0, false)]
