@@ -415,8 +415,9 @@ namespace WelnoTro
             // 1 for BINARY, COUNTER16 and SPECIAL1, 2 for TIME, FLOAT and COUNTER32, and 4 for
             // COUNTER64, DOUBLE and DATETIME.
             byte[] bytes = BitConverter.GetBytes(cs.Item(index).NewValue);
+            // Little: the value's own bytes in reverse, so that its words are taken as for big.
             if (this.monDataContainer.Endian == EndianType.little)
-              Array.Reverse((Array) bytes);
+              Array.Reverse((Array) bytes, 0, 2 * CSnapshotItem.GetTypeByteLen(cs.Item(index).Type));
             if (cs.Item(index).Type == Snapshot_type.BINARY)
               data.Add((ushort) bytes[0]);
             else if (cs.Item(index).Type == Snapshot_type.COUNTER16 || cs.Item(index).Type == Snapshot_type.SPECIAL1)

@@ -233,6 +233,30 @@ namespace WelnoTro.Tests
             return transfer;
         }
 
+        [Theory]
+        [InlineData(EndianType.Big)]
+        [InlineData(EndianType.Little)]
+        [InlineData(EndianType.Mixed)]
+        public void WrittenRegistersReadBackInEachByteOrder(EndianType endian)
+        {
+            using (Host host = new Host())
+            {
+                Record(host);
+                host.Data.Endian = endian;
+                CSnapshotContainer view = View(Snapshot_type.SNTYPE_UINT16, 3, 20);
+                view.Add(new CSnapshotItem { Type = Snapshot_type.SNTYPE_UINT32, Space = 3, Address = 21 });
+                view[0].NewValue = 0x1234;
+                view[1].NewValue = 0x12345678;
+                Host.Call(host.Monitor, "WriteSnapshots", host.Monitor, view);
+                Assert.False(view[0].RequestToWriteValue || view[1].RequestToWriteValue);
+
+                view[0].SetValue(0);
+                view[1].SetValue(0);
+                Host.Call(host.Monitor, "ReadSnapshotsEx", host.Monitor, view);
+                Assert.Equal(new[] { "4660", "305419896" }, new[] { view[0].GetValue(), view[1].GetValue() });
+            }
+        }
+
         [Fact]
         public void ViewsAreReadInBlocksOfAtMost2034BitsAnd124Registers()
         {
