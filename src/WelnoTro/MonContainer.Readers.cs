@@ -151,8 +151,9 @@ namespace WelnoTro
             string multi = Mon_Utils.GetXmlNodeValueByName(Node, "Multi");
             if (multi != null)
                 item.Multi = Double.Parse(multi, CultureInfo.InvariantCulture);
+            // The parameter's own names; those kept in CUSTOM are given by ReadCustomXmlNode, which follows.
             string t = item.StatusName_true, f = item.StatusName_false;
-            _readStatus(Node, item.Id, ref t, ref f);
+            _readStatus(Node, null, ref t, ref f);
             item.StatusName_true = t;
             item.StatusName_false = f;
             item.NoError = false;
