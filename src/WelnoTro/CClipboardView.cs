@@ -60,8 +60,8 @@ namespace WelnoTro
             // CopyToClipboard registers.
             string FormatName = typeof(CClipboardView).FullName;
 
-            // Returns null when the clipboard holds no data in this format.
-            if (oIData.GetDataPresent(FormatName))
+            // Returns null when the clipboard holds no data in this format, or no data object at all.
+            if (oIData != null && oIData.GetDataPresent(FormatName))
             {
                 return (CClipboardView)oIData.GetData(FormatName);
             }
@@ -76,7 +76,7 @@ namespace WelnoTro
         {
             IDataObject oIData = Clipboard.GetDataObject();
             string FormatName = typeof(CClipboardView).FullName;
-            return oIData.GetDataPresent(FormatName);
+            return oIData != null && oIData.GetDataPresent(FormatName);
         }
 
         /// <summary>

@@ -51,8 +51,12 @@ namespace WelnoTro.Tests
         {
             EditAndReopen(host =>
             {
+                // As on a fresh start: nothing on the clipboard, and the click focuses the tree.
+                Clipboard.Clear();
+                FocusTree(host);
                 host.Select("Pump station", "Views");
                 host.ClickTopBar(Button(host, "AddSnapshotButton"));
+                FocusTree(host);
                 host.Select("Pump station", "Views");
                 host.Monitor.cm_dll.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Add view").PerformClick();
             }, host => Assert.Equal(new[] { "Overview", "Registers", "View 3", "View 4" }, Views(host)));

@@ -113,11 +113,11 @@ namespace WelnoTro.Tests
             string dir = Path.Combine(Path.GetTempPath(), "WelnoTroTemplates-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string mtc = Path.Combine(dir, "unit.mtc");
-            File.WriteAllText(mtc, "<MTC><MT_TYP>T</MT_TYP><MT_VER>2.1.3</MT_VER></MTC>");
+            File.WriteAllText(mtc, "<MTC><MT_TYP>MT</MT_TYP><MT_VER>2.1.3</MT_VER></MTC>");
             string template = "<MTV><BINARY_INPUTS><INPUT><Name>{0}</Name><Address>0</Address></INPUT></BINARY_INPUTS></MTV>";
-            File.WriteAllText(Path.Combine(dir, "T.2.1.mtv"), string.Format(template, "V21"));
-            File.WriteAllText(Path.Combine(dir, "T.2.mtv.bak"), string.Format(template, "NOT"));
-            File.WriteAllText(Path.Combine(dir, "T.mtv"), string.Format(template, "BARE"));
+            File.WriteAllText(Path.Combine(dir, "MT.2.1.mtv"), string.Format(template, "V21"));
+            File.WriteAllText(Path.Combine(dir, "MT.2.mtv.bak"), string.Format(template, "NOT"));
+            File.WriteAllText(Path.Combine(dir, "MT.mtv"), string.Format(template, "BARE"));
             XmlDocument doc = new XmlDocument();
             doc.Load(mtc);
 
@@ -125,12 +125,12 @@ namespace WelnoTro.Tests
             Assert.True(data.ReadTemplatesFile());
             Assert.Equal("V21", data.BinaryInputs[0].Name);
 
-            File.Delete(Path.Combine(dir, "T.2.1.mtv"));
+            File.Delete(Path.Combine(dir, "MT.2.1.mtv"));
             data = new MonContainer(dir, mtc, doc);
             Assert.True(data.ReadTemplatesFile());
             Assert.Equal("BARE", data.BinaryInputs[0].Name);
 
-            File.Delete(Path.Combine(dir, "T.mtv"));
+            File.Delete(Path.Combine(dir, "MT.mtv"));
             data = new MonContainer(dir, mtc, doc);
             Assert.False(data.ReadTemplatesFile());
             Assert.Empty(data.BinaryInputs);
