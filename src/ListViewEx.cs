@@ -31,7 +31,7 @@ class ListViewEx : System.Windows.Forms.ListView
         }
     }
 
-    protected virtual void OnNotifyMessage(ref Message m)
+    protected override void OnNotifyMessage(Message m)
     {
         if (m.Msg != 0x14)
             base.OnNotifyMessage(m);

@@ -247,6 +247,7 @@ namespace WelnoTro
                     _parseUserValue(__maskString, ref m_oldType);
 
                     __maskString = _createMask(fmask, m_oldType, newType);
+                    __mask = fmask;
                 }
             }
 
@@ -443,9 +444,9 @@ namespace WelnoTro
                 case view_repr.View_Dec:
                     if (eType == Snapshot_type.Single)
                     {
-                        // Single in decimal ignores the mask and always uses the low 32 bits of
-                        // the stored _value, even when called from GetNewValue.
-                        float _r = BitConverter.ToSingle(BitConverter.GetBytes((Int32)_value), 0);
+                        // Single in decimal ignores the mask and uses the low 32 bits of the
+                        // given value, so GetNewValue shows the pending value.
+                        float _r = BitConverter.ToSingle(BitConverter.GetBytes((Int32)val), 0);
                         ret = _r.ToString("G8");
                     }
                     else
@@ -483,7 +484,9 @@ namespace WelnoTro
                     break;
                 case Snapshot_type.Restqw: typeLen = 64;
                     break;
-                case Snapshot_type.Single: typeLen = 16;
+                case Snapshot_type.Single: typeLen = 32;
+                    break;
+                case Snapshot_type.Double: typeLen = 64;
                     break;
                 default: throw new Exception("#11");
             }
@@ -921,7 +924,7 @@ namespace WelnoTro
             Int64 _value = 0;
             System.Text.RegularExpressions.Regex
                 patternDec = new System.Text.RegularExpressions.Regex(@"^(?<1>\d+)(\#d)*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase),
-                patternHex = new System.Text.RegularExpressions.Regex(@"^(0x)*(?<1>[1234567890abcdef]+)(\#h)*$"),
+                patternHex = new System.Text.RegularExpressions.Regex(@"^(0x)*(?<1>[1234567890abcdef]+)(\#h)*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase),
                 patternSBit = new System.Text.RegularExpressions.Regex(@"^(?<1>(true)|(false)|([01]))$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             System.Text.RegularExpressions.Match
@@ -947,8 +950,7 @@ namespace WelnoTro
                         matchHex = patternHex.Match(value);
                         matchSBit = patternSBit.Match(value);
                         // Decimal is checked first, so "10" is ten even though it also matches the
-                        // hex pattern. The hex pattern is case-sensitive: "ff" and "0x1f" match,
-                        // while "FF" falls through to the float parse.
+                        // hex pattern. The hex pattern ignores case: "ff", "FF#H" and "0x1F" match.
                         if (matchDec.Success)
                         {
                             _value = Int64.Parse(matchDec.Groups["1"].Value);

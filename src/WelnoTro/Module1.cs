@@ -240,7 +240,7 @@ namespace WelnoTro
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (!disposing)
+            if (disposing)
             {
                 // Destruct managed objects
                 ReleaseResources();
@@ -363,7 +363,7 @@ namespace WelnoTro
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (!disposing)
+            if (disposing)
             {
                 // Destruct managed objects
                 ReleaseResources();
@@ -539,7 +539,7 @@ namespace WelnoTro
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (!disposing)
+            if (disposing)
             {
                 // Destruct managed objects
                 ReleaseResources();

@@ -293,6 +293,10 @@ namespace WelnoTro
             Counters.Clear();
             AnalogInputs.Clear();
             BuildInSnapshots.Clear();
+            OneWireSnapshots.Clear();
+            AnalogSnapshots.Clear();
+            FlowSnapshots.Clear();
+            RFIDSnapshots.Clear();
         }
 
         public void ClearUserData()
@@ -665,12 +669,12 @@ namespace WelnoTro
             try
             {
                 SaveGeneralXmlNode();
-                // Save failures are swallowed, so the caller gets no sign that nothing was
-                // written.
+                // A save failure is shown to the user; the caller goes on.
                 UserXml.Save(snapshotsFilename);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
 
         }

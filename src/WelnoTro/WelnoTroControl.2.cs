@@ -110,13 +110,6 @@ namespace WelnoTro
                     MonTreeView.SelectedNode = this.monDataContainer.AnalogInputsNode;
                 }
 
-                // This runs after the four IO groups are handled. If all of them were removed, the
-                // Resources node is removed too. Snapshot groups are checked afterwards.
-                if (this.monDataContainer.ResourceNode.Nodes.Count == 0)
-                {
-                    this.monDataContainer.ResourceNode.Remove();
-                }
-
                 if (this.monDataContainer.BuildInSnapshots.Count == 0)
                 {
                     this.monDataContainer.BuildInSnapshotsNode.Remove();
@@ -160,6 +153,13 @@ namespace WelnoTro
                 else if (MonContainer.SelectedTreeNode == SelectedNode.AnalogSnapshotsNode)
                 {
                     MonTreeView.SelectedNode = this.monDataContainer.AnalogSnapshotsNode;
+                }
+
+                // This runs after the IO and snapshot groups are handled. If all of them were
+                // removed, the Resources node is removed too.
+                if (this.monDataContainer.ResourceNode.Nodes.Count == 0)
+                {
+                    this.monDataContainer.ResourceNode.Remove();
                 }
 
                 MonTreeView.Focus();
@@ -605,6 +605,9 @@ namespace WelnoTro
                             // colour is re-applied on every refresh because CanEdit may change.
                             item.BackColor = snp.CanEdit ? Color.White : Color.LightGray;
                             item.Text = snp.Name;
+                            // A row built before the status column was added has no cell for it.
+                            if (bHasFault && item.SubItems.Count < 8)
+                                item.SubItems.Add("").Tag = snp;
 
                             col = 1;
                             item.SubItems[1].Text = comboBoxSnapshotSpace.GetItemText(comboBoxSnapshotSpace.Items[SpaceToSpaceComboIndex(snp.Space)]);
@@ -823,6 +826,9 @@ namespace WelnoTro
                             item = RightListView.Items[i0];
 
                             item.Text = AppTxt("txtMon." + snp.Name);
+                            // A row built before the status column was added has no cell for it.
+                            if (bHasFault && item.SubItems.Count < 3)
+                                item.SubItems.Add("").Tag = snp;
 
                             // A pending write is shown as "current->new", and otherwise only the
                             // current value.
@@ -1009,6 +1015,9 @@ namespace WelnoTro
                             item = RightListView.Items[i0];
 
                             item.Text = AppTxt("txtMon." + snp.Name);
+                            // A row built before the status column was added has no cell for it.
+                            if (bHasFault && item.SubItems.Count < 3)
+                                item.SubItems.Add("").Tag = snp;
                             if (snp.NoError)
                             {
                                 string snpText = snp.GetValue();

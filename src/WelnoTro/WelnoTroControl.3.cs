@@ -141,6 +141,9 @@ namespace WelnoTro
                             k=0;
                             lv1 = RightListView.Items[loop]; 
                             lv1.Text = AppTxt("txtMon." + ss.Name);
+                            // A row built before the status column was added has no cell for it.
+                            if (StatusVisible && lv1.SubItems.Count < 3)
+                                lv1.SubItems.Add("").Tag = ss;
 
                             if (ss.NoError)
                             {
@@ -315,6 +318,9 @@ namespace WelnoTro
                             // this same snapshot from the previous full build.
                             lv1 = RightListView.Items[loop]; 
                             lv1.Text = AppTxt("txtMon." + ss.Name);
+                            // A row built before the status column was added has no cell for it.
+                            if (StatusVisible && lv1.SubItems.Count < 3)
+                                lv1.SubItems.Add("").Tag = ss;
 
                             if (ss.NoError)
                             {
@@ -486,6 +492,9 @@ namespace WelnoTro
                             // too, in case the localized text has changed.
                             lv1 = RightListView.Items[loop]; 
                             lv1.Text = AppTxt("txtMon." + ss.Name);
+                            // A row built before the status column was added has no cell for it.
+                            if (StatusVisible && lv1.SubItems.Count < 3)
+                                lv1.SubItems.Add("").Tag = ss;
 
                             if (ss.NoError)
                             {

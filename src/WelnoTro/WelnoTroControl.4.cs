@@ -104,8 +104,10 @@ namespace WelnoTro
                     monDataContainer.Save();
                 }
             }
-            catch (System.Exception )
-            { }
+            catch (System.Exception ex)
+            {
+                log(ex.Message);
+            }
         }
 
 
@@ -198,7 +200,7 @@ namespace WelnoTro
                 MonTreeView.SelectedNode == monDataContainer.AnalogInputsNode ||
                 MonTreeView.SelectedNode == monDataContainer.CountersNode ||
                 MonTreeView.SelectedNode == monDataContainer.BuildInSnapshotsNode ||
-                MonTreeView.SelectedNode.Parent == monDataContainer.SnapshotsNode ||
+                (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode.Parent == monDataContainer.SnapshotsNode) ||
                 MonTreeView.SelectedNode == monDataContainer.OneWireSnapshotsNode ||
                 MonTreeView.SelectedNode == monDataContainer.RFIDSnapshotsNode ||
                 MonTreeView.SelectedNode == monDataContainer.AnalogSnapshotsNode ||
@@ -275,6 +277,7 @@ namespace WelnoTro
                 splitter_width = regKey.GetValue("MonControl_Width");
                 if (splitter_width != null)
                     splitContainer1.SplitterDistance = Convert.ToInt32(splitter_width);
+                regKey.Close();
             }
         }
 
@@ -455,7 +458,7 @@ namespace WelnoTro
         {
             // The menu opens only on the snapshots node itself or on one of its direct children.
             e.Cancel = (MonTreeView.SelectedNode != monDataContainer.SnapshotsNode &&
-                       (MonTreeView.SelectedNode.Parent == null ||
+                       (MonTreeView.SelectedNode == null || MonTreeView.SelectedNode.Parent == null ||
                         MonTreeView.SelectedNode.Parent != monDataContainer.SnapshotsNode));
 
             wstawToolStripMenuItem.Enabled = ((MonTreeView.SelectedNode != null) &&

@@ -36,7 +36,7 @@ namespace WelnoTro
           // For a UDP link to an MTE node, the transfer IPs are computed once and UdpTransferIp
           // latches that. Any other mode or node type clears the flag, so the IPs are recomputed
           // after returning to UDP.
-          if (this.ConnMode == ConnState.STATE_UDP && !this.UdpTransferIp && tag.type == MtcType.MTE)
+          if (this.ConnMode == ConnState.STATE_UDP && !this.UdpTransferIp && tag != null && tag.type == MtcType.MTE)
           {
             MtcUDP udp = this.Udp;
             if (udp != null)
@@ -145,6 +145,7 @@ namespace WelnoTro
         }
         catch (Exception ex)
         {
+          Log.Error("WelnoTroControl::Mon_thread()\r\n" + ex.Message);
           Thread.Sleep(100);
         }
       }
@@ -419,7 +420,7 @@ namespace WelnoTro
             if (this.monDataContainer.Endian == EndianType.little)
               Array.Reverse((Array) bytes, 0, 2 * CSnapshotItem.GetTypeByteLen(cs.Item(index).Type));
             if (cs.Item(index).Type == Snapshot_type.BINARY)
-              data.Add((ushort) bytes[0]);
+              data.Add(BitConverter.ToUInt16(bytes, 0));
             else if (cs.Item(index).Type == Snapshot_type.COUNTER16 || cs.Item(index).Type == Snapshot_type.SPECIAL1)
             {
               data.Add(BitConverter.ToUInt16(bytes, 0));

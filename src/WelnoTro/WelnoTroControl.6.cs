@@ -61,7 +61,7 @@ namespace WelnoTro
 		private CMTcPinXmlNodeItem SearchForPinXmlNodeItem(string name, PINNODETYPE type)
 		{
 			// The NAME group is greedy and \w also matches digits, so NUMBER gets only the last
-			// digit. Neither group is used in the search below.
+			// digit: "PIN_01" gives PIN_0 and 1.
 			Match RegExMatch = Regex.Match(name, @"(?<NAME>\w*)(?<NUMBER>\d+)", RegexOptions.IgnoreCase);
 			if(!RegExMatch.Success)
 			{
@@ -75,8 +75,8 @@ namespace WelnoTro
 				if(GetPinXmlNodeType(node.Node) == type)
 				{
 					// The XPath starts with //, so it searches the whole document and not just the
-					// parent. Only the single PIN_0 node with ix 1 can ever match.
-					XmlNode testNode = node.Node.ParentNode.SelectSingleNode("//RESOURCE/PINS/PIN_0[@ix='1']");
+					// parent, for the node named NAME whose ix is NUMBER.
+					XmlNode testNode = node.Node.ParentNode.SelectSingleNode(String.Format("//RESOURCE/PINS/{0}[@ix='{1}']", str1, str2));
 					if(testNode != null && testNode == node.Node)
 					{
 						return node;
@@ -964,20 +964,18 @@ namespace WelnoTro
             String msg;
 
             stamp = DateTime.Now;
-            // The hh specifier is a 12-hour clock without AM/PM, so morning and evening times look
-            // the same.
-            msg = String.Format("{0:yyyy-MM-dd hh:mm:ss} > {1}", stamp, p);
+            // HH is the 24-hour clock, so morning and evening times differ.
+            msg = String.Format("{0:yyyy-MM-dd HH:mm:ss} > {1}", stamp, p);
 
             this._logCache.Add(msg);
 
-            // The cache is capped at 1000 entries by cutting off everything from index 1000 on.
-            // Since new messages are appended, the newest ones beyond the cap are the ones
-            // removed.
+            // The cache is capped at 1000 entries. Since new messages are appended, the oldest
+            // ones at the front are the ones removed.
             if (this._logCache.Count>1000)
             {
                 while (this._logCache.Count>1000)
                 {
-                    this._logCache.RemoveAt(1000);
+                    this._logCache.RemoveAt(0);
                 }
             }
         }
@@ -1016,11 +1014,11 @@ namespace WelnoTro
             {
 				string vval = preg3.Match(value).Groups["value"].Value;
 				UInt64 res = 0;
-				int currj = 1;
+				UInt64 currj = 1;
 
 				
-				// Binary digits are read from the rightmost one. Because currj is an int, digits
-				// past the 31st overflow.
+				// Binary digits are read from the rightmost one. Past 64 digits the weight wraps
+				// to zero, so the higher digits add nothing.
 				for (int currc = vval.Length - 1; currc>=0; currc--)
 				{
 					if (vval[currc]=='1' ) res += (UInt64)currj;

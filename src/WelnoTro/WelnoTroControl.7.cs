@@ -109,11 +109,10 @@ namespace WelnoTro
                         if (Doc.DocumentElement == null)
                         {
                             Xml.GetFileName();
-                            FileName = Xml.FileName;
                         }
+                        // Each module is checked against its own file name.
+                        FileName = Xml.FileName;
 
-                        // FileName is set only when the document has no root element. Otherwise it
-                        // keeps the value from an earlier module in this loop, or stays null.
                         string MtvFileName = Path.ChangeExtension(FileName, ".mtv");
                         // A module that already has its own .mtv file is kept, and no template
                         // lookup is done.
@@ -320,17 +319,17 @@ namespace WelnoTro
                     // is raised.
                     if (float.TryParse(uiSnapshotNewValueTextEdit.Text, out floatValue))
                     {
-                        // Store the raw IEEE 754 bits of the float, not its numeric value. The int
-                        // result is sign-extended into the ulong, so a negative float such as
-                        // -1.0f also sets the upper 32 bits.
-                        ulong longValue = (ulong)BitConverter.ToInt32(BitConverter.GetBytes(floatValue), 0);
+                        // Store the raw IEEE 754 bits of the float, not its numeric value, in the
+                        // low 32 bits only, so a negative float such as -1.0f leaves the upper
+                        // bits clear.
+                        ulong longValue = (ulong)BitConverter.ToUInt32(BitConverter.GetBytes(floatValue), 0);
                         SnapshotItem.NewValue = longValue;
                     }
                 }
                 else
                 {
-                    // Parse errors from _parseUserValue are swallowed by the empty catch. The edit
-                    // box is hidden anyway, and the old value stays.
+                    // Parse errors from _parseUserValue are logged by the catch. The edit box is
+                    // hidden anyway, and the old value stays.
                     snapshotNewValue = (Int64)_parseUserValue(uiSnapshotNewValueTextEdit.Text);
                     SnapshotItem.NewValue = (UInt64)snapshotNewValue;
                 }
@@ -338,8 +337,9 @@ namespace WelnoTro
                 RefreshViewRequest = true;
                 this.RefreshViewTimer_Tick(null, null);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                log(ex.Message);
             }
 
             uiSnapshotNewValueTextEdit.Visible = false;

@@ -244,6 +244,7 @@ namespace WelnoTro
     if (Tmp_Key != null)
     {
         Tmp_Key.SetValue("MonControl_Width", splitContainer1.SplitterDistance);
+        Tmp_Key.Close();
     }
 			// The abort flag is set before the thread is aborted, so the thread loop can see it is
 			// being stopped.

@@ -732,6 +732,7 @@ namespace WelnoTro
 				}
 				else
 				{
+					snap.Name = comboBoxPins.Text;
 					xn = Mon_Utils.CreateXmlChild(snap.Node, "Name");
 					xn.InnerText = comboBoxPins.Text;
 				}

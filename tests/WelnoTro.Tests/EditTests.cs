@@ -96,6 +96,11 @@ namespace WelnoTro.Tests
             {
                 host.Select("Pump station", "Views", "Overview");
                 host.ClickTopBar(Button(host, "DeleteSnapshotButton"));
+                // Nothing is selected in the rebuilt tree; the context menu stays shut.
+                Assert.Null(host.Tree.SelectedNode);
+                System.ComponentModel.CancelEventArgs opening = new System.ComponentModel.CancelEventArgs();
+                Host.Call(host.Monitor, "ContextMenu_Opening", host.Tree.ContextMenuStrip, opening);
+                Assert.True(opening.Cancel);
             }, host => Assert.Equal(new[] { "Registers" }, Views(host)));
         }
 

@@ -31,6 +31,15 @@ namespace WelnoTro.Tests
 
                 // The module without a template is gone from the host's project tree.
                 Assert.Equal(new[] { "Pump station", "Expansion unit" }, Texts(host.Window.ProjectTree.Nodes[0].Nodes));
+                // A module already read, with no template but its own .mtv file, stays.
+                string gateway = Path.Combine(Path.GetDirectoryName(host.MtcFile), "gateway.mtc");
+                File.WriteAllText(Path.ChangeExtension(gateway, ".mtv"), "<MON/>");
+                XmlDocument read = new XmlDocument();
+                read.LoadXml("<MTC><MODULE type=\"MT-XYZ\" ver=\"1.0\"/></MTC>");
+                TreeView project = new TreeView();
+                project.Nodes.Add("Gateway").Tag = new MT_vc.MtcXml { type = MT_vc.MtcType.MTC_MOD, DocTag = read, FileName = gateway, PrjTag = read.DocumentElement.FirstChild };
+                host.Monitor.RemoveNonMonitorableModules(project);
+                Assert.Single(project.Nodes);
                 // The plug-in's buttons and menu items are in the host's window.
                 Assert.Equal(6, host.Window.TopBar.Items.Cast<ToolStripItem>().Count(i => i.Text.StartsWith("toolStripButton") || i.Text == "Refresh"));
                 Assert.Equal("Monitor", host.Monitor.cm_dll.Text);

@@ -42,6 +42,11 @@ namespace WelnoTro.Tests
             Assert.Equal("1111111111111110", item.GetValue());
             item.Repr = view_repr.DEC_repr;
             Assert.Equal("-2", item.GetValue());
+
+            CSnapshotItem wide = Item(Snapshot_type.SNTYPE_DOUBLE);
+            wide.SetValue(5);
+            wide.Repr = view_repr.BIN_repr;
+            Assert.Equal(new string('0', 61) + "101", wide.GetValue());
         }
 
         [Fact]
@@ -81,6 +86,26 @@ namespace WelnoTro.Tests
             item.MaskString = "12345#H";
             Assert.Equal("2345#H", item.MaskString);
             Assert.Equal(0x2345ul, item.Mask);
+        }
+
+        [Fact]
+        public void FullMaskFollowsTheNewType()
+        {
+            CSnapshotItem item = Item(Snapshot_type.SNTYPE_BOOL);
+            item.MaskString = "1#D";
+            item.Type = Snapshot_type.SNTYPE_UINT16;
+            Assert.Equal("65535#D", item.MaskString);
+            Assert.Equal(0xFFFFul, item.Mask);
+            item.Space = (int)Misc_types.OUT;
+            Assert.True(item.CanEdit);
+        }
+
+        [Fact]
+        public void OutputValuesParseHexInEitherCase()
+        {
+            CSnapshotItem item = new CSnapshotItem { Space = (int)Misc_types.OUT };
+            Assert.Equal(255, item.ParseString("FF"));
+            Assert.Equal(26, item.ParseString("1A#H"));
         }
     }
 

@@ -56,6 +56,16 @@ namespace WelnoTro.Tests
                 ToolStripItem menuRefresh = host.Monitor.cm_dll.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Refresh");
                 menuRefresh.PerformClick();
                 AssertRows(host, "I1|1|Alarm", "I2|1|On", "I3|0|Off", "Input 4|1|On");
+
+                // Connected again while the host's current node carries no tag: the link still reads.
+                host.ClickTopBar(host.Window.DisconnectButton);
+                host.Monitor.CurrentNode = null;
+                device[2, 3] = 0;
+                host.Window.Connect();
+                Refresh(host);   // the init frame
+                Assert.True(Host.PumpUntil(() => Host.Field<bool>(host.Monitor, "InitRsStringSent") && !Host.Field<bool>(host.Monitor, "ReadDataRequest")));
+                Refresh(host);
+                AssertRows(host, "I1|1|Alarm", "I2|1|On", "I3|0|Off", "Input 4|0|Off");
             }
         }
 
@@ -114,6 +124,11 @@ namespace WelnoTro.Tests
                 host.Monitor.transfer.Device[1, 1] = 1;
                 Host.Call(host.Monitor, "MonRefreshTimer_Tick", timer, EventArgs.Empty);
                 AssertRows(host, "Q1|1|On", "Q2|1|On");
+
+                // With nothing selected in the tree, a tick asks for no read.
+                host.Tree.SelectedNode = null;
+                Host.Call(host.Monitor, "MonRefreshTimer_Tick", timer, EventArgs.Empty);
+                Assert.False(Host.Field<bool>(host.Monitor, "ReadDataRequest"));
             }
         }
 
@@ -179,7 +194,8 @@ namespace WelnoTro.Tests
                 Assert.True(Host.PumpUntil(() => device[1, 0] == 0));
 
                 TextBox edit = Host.Field<TextBox>(host.Monitor, "uiSnapshotNewValueTextEdit");
-                foreach (var typed in new[] { Tuple.Create("1234", 1234), Tuple.Create("7B#H", 0x7B) })
+                // 33 binary digits: 2^32, held at the register's 0xFFFF.
+                foreach (var typed in new[] { Tuple.Create("1234", 1234), Tuple.Create("7B#H", 0x7B), Tuple.Create("1" + new string('0', 32) + "#B", 0xFFFF) })
                 {
                     host.DoubleClick(2, 6);   // space 3: the value editor
                     Assert.True(edit.Visible);
@@ -196,6 +212,19 @@ namespace WelnoTro.Tests
                 Assert.True(Host.PumpUntil(() => device[3, 300] == 0x4060 && device[3, 301] == 0));
                 Refresh(host);
                 AssertRows(host, "Flow rate|Hold Reg.|12C#H|FLOAT|FFFFFFFF#H|Dec|3.5");
+
+                // Shown again with that value, then put in a binary output's space: a bit, and
+                // the view gains its status column.
+                host.Select("Pump station", "Views", "Overview");
+                host.Select("Pump station", "Views", "Registers");
+                Assert.True(Host.PumpUntil(() => !Host.Field<bool>(host.Monitor, "ReadDataRequest")));
+                Action<Form> ok = null;
+                ok = box => { Host.Press(box, "OK"); Host.Answer(ok); };   // an error box fails the rows below
+                Host.Answer(ok);
+                host.DoubleClick(0, 1);
+                Host.Field<ComboBox>(host.Monitor, "comboBoxSnapshotSpace").SelectedIndex = 1;
+                Host.Pump(50);
+                AssertRows(host, "Flow rate|Bi Out|12C#H|BOOL||Dec|True|True");
             }
         }
 
@@ -245,10 +274,15 @@ namespace WelnoTro.Tests
                 host.Data.Endian = endian;
                 CSnapshotContainer view = View(Snapshot_type.SNTYPE_UINT16, 3, 20);
                 view.Add(new CSnapshotItem { Type = Snapshot_type.SNTYPE_UINT32, Space = 3, Address = 21 });
+                view.Add(new CSnapshotItem { Type = Snapshot_type.SNTYPE_BOOL, Space = 3, Address = 23 });
                 view[0].NewValue = 0x1234;
                 view[1].NewValue = 0x12345678;
+                view[2].NewValue = 1;
                 Host.Call(host.Monitor, "WriteSnapshots", host.Monitor, view);
-                Assert.False(view[0].RequestToWriteValue || view[1].RequestToWriteValue);
+                Assert.False(view[0].RequestToWriteValue || view[1].RequestToWriteValue || view[2].RequestToWriteValue);
+                // A bit takes one register, in the same byte order.
+                Assert.Equal(endian == EndianType.Little ? 0x0100 : 1, host.Monitor.transfer.Device[3, 23]);
+                view.Remove(2);
 
                 view[0].SetValue(0);
                 view[1].SetValue(0);
