@@ -1,4 +1,4 @@
-// WelnoTroControl.7.cs imports WelnoTro.Properties; the plug-in keeps no settings or resources there yet.
+// WelnoTroControl.SettingsAndEditors.cs imports WelnoTro.Properties; the plug-in keeps no settings or resources there yet.
 namespace WelnoTro.Properties
 {
 }
