@@ -35,23 +35,6 @@ namespace WelnoTro
         public Boolean State;
 
         /// <summary>
-        /// Nazwy typow parametru, jakich uzywa odczyt (rozmiar wyniku i bloku).
-        /// </summary>
-        public static class SnapshotTypes
-        {
-            public const Snapshot_type SNPT8BitAnsiCharacter = Snapshot_type.SNTYPE_BOOL;
-            public const Snapshot_type SNPT8BitHexValue = Snapshot_type.SNTYPE_UINT16;
-            public const Snapshot_type SNPT8BitValue = Snapshot_type.SNTYPE_INT16;
-            public const Snapshot_type SNPT16BitHexValue = Snapshot_type.SNTYPE_UINT32;
-            public const Snapshot_type SNPT16BitValue = Snapshot_type.SNTYPE_INT32;
-            public const Snapshot_type SNPT32BitHexValue = Snapshot_type.SNTYPE_UINT64;
-            public const Snapshot_type SNPT32BitValue = Snapshot_type.SNTYPE_INT64;
-            public const Snapshot_type SNPTStandardUTC = Snapshot_type.SNTYPE_FLOAT;
-            public const Snapshot_type SNPTString = Snapshot_type.SNTYPE_STRING;
-            public const Snapshot_type SNPTStringFloat = Snapshot_type.SNTYPE_DOUBLE;
-        }
-
-        /// <summary>
         /// Przestrzenie urzadzenia: 1 cewki, 2 wejscia binarne, 3 rejestry (holding), 4 rejestry wejsciowe.
         /// </summary>
         public enum SnapshotItemSpaces
@@ -129,24 +112,24 @@ namespace WelnoTro
 
             switch (eType)
             {
-                case Snapshot_type.Bit: _mask = 0x1;
+                case Snapshot_type.SNTYPE_BOOL: _mask = 0x1;
                     break;
-                case Snapshot_type.Word: _mask = 0xFFFF;
+                case Snapshot_type.SNTYPE_UINT16: _mask = 0xFFFF;
                     break;
-                case Snapshot_type.Restw: _mask = 0xFFFF;
+                case Snapshot_type.SNTYPE_INT16: _mask = 0xFFFF;
                     break;
-                case Snapshot_type.Dword: _mask = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_UINT32: _mask = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Restdw: _mask = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_INT32: _mask = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Qword: _mask = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_INT64: _mask = 0xFFFFFFFFFFFFFFFF;
                     break;
-                case Snapshot_type.Restqw: _mask = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_UINT64: _mask = 0xFFFFFFFFFFFFFFFF;
                     break;
-                case Snapshot_type.Single: _mask = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_FLOAT: _mask = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Unknown: break;
-                case Snapshot_type.Double: _mask = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_UNKNOWN: break;
+                case Snapshot_type.SNTYPE_DOUBLE: _mask = 0xFFFFFFFFFFFFFFFF;
                     break;
                 default: break;
             }
@@ -163,24 +146,24 @@ namespace WelnoTro
                 case MaskType.Hex:
                     switch (eType)
                     {
-                        case Snapshot_type.Bit: __maskString = String.Format("{0}#H", val);
+                        case Snapshot_type.SNTYPE_BOOL: __maskString = String.Format("{0}#H", val);
                             break;
-                        case Snapshot_type.Word: __maskString = String.Format("{0:X4}#H", val);
+                        case Snapshot_type.SNTYPE_UINT16: __maskString = String.Format("{0:X4}#H", val);
                             break;
-                        case Snapshot_type.Restw: __maskString = String.Format("{0:X4}#H", val);
+                        case Snapshot_type.SNTYPE_INT16: __maskString = String.Format("{0:X4}#H", val);
                             break;
-                        case Snapshot_type.Dword: __maskString = String.Format("{0:X8}#H", val);
+                        case Snapshot_type.SNTYPE_UINT32: __maskString = String.Format("{0:X8}#H", val);
                             break;
-                        case Snapshot_type.Restdw: __maskString = String.Format("{0:X8}#H", val);
+                        case Snapshot_type.SNTYPE_INT32: __maskString = String.Format("{0:X8}#H", val);
                             break;
-                        case Snapshot_type.Qword: __maskString = String.Format("{0:X16}#H", val);
+                        case Snapshot_type.SNTYPE_INT64: __maskString = String.Format("{0:X16}#H", val);
                             break;
-                        case Snapshot_type.Restqw: __maskString = String.Format("{0:X16}#H", val);
+                        case Snapshot_type.SNTYPE_UINT64: __maskString = String.Format("{0:X16}#H", val);
                             break;
-                        case Snapshot_type.Single: __maskString = String.Format("{0:X8}#H", val);
+                        case Snapshot_type.SNTYPE_FLOAT: __maskString = String.Format("{0:X8}#H", val);
                             break;
-                        case Snapshot_type.Unknown: break;
-                        case Snapshot_type.Double: __maskString = String.Format("{0:X16}#H", val);
+                        case Snapshot_type.SNTYPE_UNKNOWN: break;
+                        case Snapshot_type.SNTYPE_DOUBLE: __maskString = String.Format("{0:X16}#H", val);
                             break;
                         default: break;
                     }
@@ -191,7 +174,7 @@ namespace WelnoTro
                     tmpStr = "";
                     tmp = 1;
                     // Emits one digit per bit of the type width, most significant first: 16 digits
-                    // for a Word and one for a Bit. For Unknown the width is zero, so only "#B"
+                    // for a UINT16 and one for a BOOL. For Unknown the width is zero, so only "#B"
                     // remains.
                     while ((tmp & _mask) > 0)
                     {
@@ -222,23 +205,23 @@ namespace WelnoTro
                 {
                     switch (newType)
                     {
-                        case Snapshot_type.Bit: fmask = 0x1;
+                        case Snapshot_type.SNTYPE_BOOL: fmask = 0x1;
                             break;
-                        case Snapshot_type.Word: fmask = 0xFFFF;
+                        case Snapshot_type.SNTYPE_UINT16: fmask = 0xFFFF;
                             break;
-                        case Snapshot_type.Restw: fmask = 0xFFFF;
+                        case Snapshot_type.SNTYPE_INT16: fmask = 0xFFFF;
                             break;
-                        case Snapshot_type.Dword: fmask = 0xFFFFFFFF;
+                        case Snapshot_type.SNTYPE_UINT32: fmask = 0xFFFFFFFF;
                             break;
-                        case Snapshot_type.Restdw: fmask = 0xFFFFFFFF;
+                        case Snapshot_type.SNTYPE_INT32: fmask = 0xFFFFFFFF;
                             break;
-                        case Snapshot_type.Qword: fmask = 0xFFFFFFFFFFFFFFFF;
+                        case Snapshot_type.SNTYPE_INT64: fmask = 0xFFFFFFFFFFFFFFFF;
                             break;
-                        case Snapshot_type.Restqw: fmask = 0xFFFFFFFFFFFFFFFF;
+                        case Snapshot_type.SNTYPE_UINT64: fmask = 0xFFFFFFFFFFFFFFFF;
                             break;
-                        case Snapshot_type.Single: fmask = 0xFFFFFFFF;
+                        case Snapshot_type.SNTYPE_FLOAT: fmask = 0xFFFFFFFF;
                             break;
-                        case Snapshot_type.Double: fmask = 0xFFFFFFFFFFFFFFFF;
+                        case Snapshot_type.SNTYPE_DOUBLE: fmask = 0xFFFFFFFFFFFFFFFF;
                             break;
                         default: throw new Exception("Unknown snapshot typ");
                     }
@@ -263,24 +246,24 @@ namespace WelnoTro
             UInt64 fm = 0;
             switch (type)
             {
-                case Snapshot_type.Bit: fm = 0x1;
+                case Snapshot_type.SNTYPE_BOOL: fm = 0x1;
                     break;
-                case Snapshot_type.Word: fm = 0xFFFF;
+                case Snapshot_type.SNTYPE_UINT16: fm = 0xFFFF;
                     break;
-                case Snapshot_type.Restw: fm = 0xFFFF;
+                case Snapshot_type.SNTYPE_INT16: fm = 0xFFFF;
                     break;
-                case Snapshot_type.Dword: fm = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_UINT32: fm = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Restdw: fm = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_INT32: fm = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Qword: fm = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_INT64: fm = 0xFFFFFFFFFFFFFFFF;
                     break;
-                case Snapshot_type.Restqw: fm = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_UINT64: fm = 0xFFFFFFFFFFFFFFFF;
                     break;
-                case Snapshot_type.Single: fm = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_FLOAT: fm = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Unknown: break;
-                case Snapshot_type.Double: fm = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_UNKNOWN: break;
+                case Snapshot_type.SNTYPE_DOUBLE: fm = 0xFFFFFFFFFFFFFFFF;
                     break;
                 default: break;
             }
@@ -290,20 +273,20 @@ namespace WelnoTro
         {
             switch (type)
             {
-                case (Snapshot_type.Bit): return 0x1;
-                case Snapshot_type.Word: return 0xFFFF;
-                case Snapshot_type.Restw: return 0xFFFF;
-                case Snapshot_type.Dword: return 0xFFFFFFFF;
-                case Snapshot_type.Restdw: return 0xFFFFFFFF;
-                case Snapshot_type.Qword: return 0xFFFFFFFFFFFFFFFF;
-                case Snapshot_type.Restqw: return 0xFFFFFFFFFFFFFFFF;
-                case Snapshot_type.Single: return 0xFFFFFFFF;
+                case (Snapshot_type.SNTYPE_BOOL): return 0x1;
+                case Snapshot_type.SNTYPE_UINT16: return 0xFFFF;
+                case Snapshot_type.SNTYPE_INT16: return 0xFFFF;
+                case Snapshot_type.SNTYPE_UINT32: return 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_INT32: return 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_INT64: return 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_UINT64: return 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_FLOAT: return 0xFFFFFFFF;
                 default: throw new Exception("Unknown snapshot typ");
             }
         }
         /// <summary>
         /// Formats value clipped to the width of snType in the given base, padding hex to the
-        /// type's width. For example, Dword 0x1F gives "0000001F#H". A Bit in hex is written with
+        /// type's width. For example, UINT32 0x1F gives "0000001F#H". A BOOL in hex is written with
         /// the "#D" suffix.
         /// </summary>
         string _createMask(UInt64 value, MaskType type, Snapshot_type snType)
@@ -311,24 +294,24 @@ namespace WelnoTro
             UInt64 mask = 0;
             switch (snType)
             {
-                case Snapshot_type.Bit: mask = 0x1;
+                case Snapshot_type.SNTYPE_BOOL: mask = 0x1;
                     break;
-                case Snapshot_type.Word: mask = 0xFFFF;
+                case Snapshot_type.SNTYPE_UINT16: mask = 0xFFFF;
                     break;
-                case Snapshot_type.Restw: mask = 0xFFFF;
+                case Snapshot_type.SNTYPE_INT16: mask = 0xFFFF;
                     break;
-                case Snapshot_type.Dword: mask = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_UINT32: mask = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Restdw: mask = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_INT32: mask = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Qword: mask = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_INT64: mask = 0xFFFFFFFFFFFFFFFF;
                     break;
-                case Snapshot_type.Restqw: mask = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_UINT64: mask = 0xFFFFFFFFFFFFFFFF;
                     break;
-                case Snapshot_type.Single: mask = 0xFFFFFFFF;
+                case Snapshot_type.SNTYPE_FLOAT: mask = 0xFFFFFFFF;
                     break;
-                case Snapshot_type.Unknown: break;
-                case Snapshot_type.Double: mask = 0xFFFFFFFFFFFFFFFF;
+                case Snapshot_type.SNTYPE_UNKNOWN: break;
+                case Snapshot_type.SNTYPE_DOUBLE: mask = 0xFFFFFFFFFFFFFFFF;
                     break;
                 default: break;
             }
@@ -340,16 +323,16 @@ namespace WelnoTro
                 case MaskType.Hex:
                     switch (snType)
                     {
-                        case Snapshot_type.Bit: return String.Format("{0}#D", val);
-                        case Snapshot_type.Word: return String.Format("{0:X4}#H", val);
-                        case Snapshot_type.Restw: return String.Format("{0:X4}#H", val);
-                        case Snapshot_type.Dword: return String.Format("{0:X8}#H", val);
-                        case Snapshot_type.Restdw: return String.Format("{0:X8}#H", val);
-                        case Snapshot_type.Qword: return String.Format("{0:X16}#H", val);
-                        case Snapshot_type.Restqw: return String.Format("{0:X16}#H", val);
-                        case Snapshot_type.Single: return String.Format("{0:X8}#H", val);
-                        case Snapshot_type.Unknown: break;
-                        case Snapshot_type.Double: return String.Format("{0:X16}#H", val);
+                        case Snapshot_type.SNTYPE_BOOL: return String.Format("{0}#D", val);
+                        case Snapshot_type.SNTYPE_UINT16: return String.Format("{0:X4}#H", val);
+                        case Snapshot_type.SNTYPE_INT16: return String.Format("{0:X4}#H", val);
+                        case Snapshot_type.SNTYPE_UINT32: return String.Format("{0:X8}#H", val);
+                        case Snapshot_type.SNTYPE_INT32: return String.Format("{0:X8}#H", val);
+                        case Snapshot_type.SNTYPE_INT64: return String.Format("{0:X16}#H", val);
+                        case Snapshot_type.SNTYPE_UINT64: return String.Format("{0:X16}#H", val);
+                        case Snapshot_type.SNTYPE_FLOAT: return String.Format("{0:X8}#H", val);
+                        case Snapshot_type.SNTYPE_UNKNOWN: break;
+                        case Snapshot_type.SNTYPE_DOUBLE: return String.Format("{0:X16}#H", val);
                         default: break;
                     }
                     // Reached for Unknown or undefined types when the base is hex.
@@ -369,9 +352,9 @@ namespace WelnoTro
             }
         }
         /// <summary>
-        /// Reinterprets the low bytes of the raw value according to the type. Word and Dword are
-        /// read as unsigned. Restw and Restdw are read as signed and scaled by Multi, but only once
-        /// Multi has been set. Qword is read as signed and Restqw as unsigned. Returns null for
+        /// Reinterprets the low bytes of the raw value according to the type. UINT16 and UINT32 are
+        /// read as unsigned. INT16 and INT32 are read as signed and scaled by Multi, but only once
+        /// Multi has been set. INT64 is read as signed and UINT64 as unsigned. Returns null for
         /// Unknown.
         /// </summary>
         private string _getDecimalValue(UInt64 value)
@@ -380,24 +363,24 @@ namespace WelnoTro
 
             switch (eType)
             {
-                // Bit reads the stored _value rather than the argument, so masking does not affect
+                // BOOL reads the stored _value rather than the argument, so masking does not affect
                 // the status text.
-                case Snapshot_type.Bit: return String.Format("{0}", (_value == 0) ? sStatFalse : sStatTrue);
-                case Snapshot_type.Word: return String.Format("{0:D}", BitConverter.ToUInt16(_rawValue, 0));
-                // Example: raw 0xFFFE as Restw is -2, and with Multi 0.5 it shows as -1.00 in the
+                case Snapshot_type.SNTYPE_BOOL: return String.Format("{0}", (_value == 0) ? sStatFalse : sStatTrue);
+                case Snapshot_type.SNTYPE_UINT16: return String.Format("{0:D}", BitConverter.ToUInt16(_rawValue, 0));
+                // Example: raw 0xFFFE as INT16 is -2, and with Multi 0.5 it shows as -1.00 in the
                 // current culture's N format.
-                case Snapshot_type.Restw: return (_multiSet)
+                case Snapshot_type.SNTYPE_INT16: return (_multiSet)
                         ? String.Format("{0:N}", _multi * BitConverter.ToInt16(_rawValue, 0))
                         : String.Format("{0:D}", BitConverter.ToInt16(_rawValue, 0));
-                case Snapshot_type.Dword: return String.Format("{0:D}", BitConverter.ToUInt32(_rawValue, 0));
-                case Snapshot_type.Restdw: return (_multiSet)
+                case Snapshot_type.SNTYPE_UINT32: return String.Format("{0:D}", BitConverter.ToUInt32(_rawValue, 0));
+                case Snapshot_type.SNTYPE_INT32: return (_multiSet)
                         ? String.Format("{0:N}", _multi * BitConverter.ToInt32(_rawValue, 0))
                         : String.Format("{0:D}", BitConverter.ToInt32(_rawValue, 0));
-                case Snapshot_type.Qword: return String.Format("{0:D}", BitConverter.ToInt64(_rawValue, 0));
-                case Snapshot_type.Restqw: return String.Format("{0:D}", BitConverter.ToUInt64(_rawValue, 0));
-                case Snapshot_type.Single: return String.Format("{0:G19}", BitConverter.ToSingle(_rawValue, 0));
-                case Snapshot_type.Unknown: break;
-                case Snapshot_type.Double: return String.Format("{0:G19}", BitConverter.ToDouble(_rawValue, 0));
+                case Snapshot_type.SNTYPE_INT64: return String.Format("{0:D}", BitConverter.ToInt64(_rawValue, 0));
+                case Snapshot_type.SNTYPE_UINT64: return String.Format("{0:D}", BitConverter.ToUInt64(_rawValue, 0));
+                case Snapshot_type.SNTYPE_FLOAT: return String.Format("{0:G19}", BitConverter.ToSingle(_rawValue, 0));
+                case Snapshot_type.SNTYPE_UNKNOWN: break;
+                case Snapshot_type.SNTYPE_DOUBLE: return String.Format("{0:G19}", BitConverter.ToDouble(_rawValue, 0));
                 default: break;
             }
 
@@ -437,14 +420,14 @@ namespace WelnoTro
             }
             switch (vrRepr)
             {
-                case view_repr.View_Hex: ret = String.Format("{0:X}#H", ret_tmp).ToUpper();
+                case view_repr.HEX_repr: ret = String.Format("{0:X}#H", ret_tmp).ToUpper();
                     break;
-                case view_repr.View_Bin: ret = _getBinaryString((Int64)ret_tmp);
+                case view_repr.BIN_repr: ret = _getBinaryString((Int64)ret_tmp);
                     break;
-                case view_repr.View_Dec:
-                    if (eType == Snapshot_type.Single)
+                case view_repr.DEC_repr:
+                    if (eType == Snapshot_type.SNTYPE_FLOAT)
                     {
-                        // Single in decimal ignores the mask and uses the low 32 bits of the
+                        // FLOAT in decimal ignores the mask and uses the low 32 bits of the
                         // given value, so GetNewValue shows the pending value.
                         float _r = BitConverter.ToSingle(BitConverter.GetBytes((Int32)val), 0);
                         ret = _r.ToString("G8");
@@ -470,23 +453,23 @@ namespace WelnoTro
                 // default(Snapshot_type) is the enum's zero member, and it is matched here before
                 // the listed types.
                 case default(Snapshot_type): throw new Exception("#UNKNOWN");
-                case Snapshot_type.Bit: typeLen = 1;
+                case Snapshot_type.SNTYPE_BOOL: typeLen = 1;
                     break;
-                case Snapshot_type.Word: typeLen = 16;
+                case Snapshot_type.SNTYPE_UINT16: typeLen = 16;
                     break;
-                case Snapshot_type.Restw: typeLen = 16;
+                case Snapshot_type.SNTYPE_INT16: typeLen = 16;
                     break;
-                case Snapshot_type.Dword: typeLen = 32;
+                case Snapshot_type.SNTYPE_UINT32: typeLen = 32;
                     break;
-                case Snapshot_type.Restdw: typeLen = 32;
+                case Snapshot_type.SNTYPE_INT32: typeLen = 32;
                     break;
-                case Snapshot_type.Qword: typeLen = 64;
+                case Snapshot_type.SNTYPE_INT64: typeLen = 64;
                     break;
-                case Snapshot_type.Restqw: typeLen = 64;
+                case Snapshot_type.SNTYPE_UINT64: typeLen = 64;
                     break;
-                case Snapshot_type.Single: typeLen = 32;
+                case Snapshot_type.SNTYPE_FLOAT: typeLen = 32;
                     break;
-                case Snapshot_type.Double: typeLen = 64;
+                case Snapshot_type.SNTYPE_DOUBLE: typeLen = 64;
                     break;
                 default: throw new Exception("#11");
             }
@@ -556,24 +539,24 @@ namespace WelnoTro
                 UInt64 mask = 0;
                 switch (eType)
                 {
-                    case Snapshot_type.Bit: mask = 0x1;
+                    case Snapshot_type.SNTYPE_BOOL: mask = 0x1;
                         break;
-                    case Snapshot_type.Word: mask = 0xFFFF;
+                    case Snapshot_type.SNTYPE_UINT16: mask = 0xFFFF;
                         break;
-                    case Snapshot_type.Restw: mask = 0xFFFF;
+                    case Snapshot_type.SNTYPE_INT16: mask = 0xFFFF;
                         break;
-                    case Snapshot_type.Dword: mask = 0xFFFFFFFF;
+                    case Snapshot_type.SNTYPE_UINT32: mask = 0xFFFFFFFF;
                         break;
-                    case Snapshot_type.Restdw: mask = 0xFFFFFFFF;
+                    case Snapshot_type.SNTYPE_INT32: mask = 0xFFFFFFFF;
                         break;
-                    case Snapshot_type.Qword: mask = 0xFFFFFFFFFFFFFFFF;
+                    case Snapshot_type.SNTYPE_INT64: mask = 0xFFFFFFFFFFFFFFFF;
                         break;
-                    case Snapshot_type.Restqw: mask = 0xFFFFFFFFFFFFFFFF;
+                    case Snapshot_type.SNTYPE_UINT64: mask = 0xFFFFFFFFFFFFFFFF;
                         break;
-                    case Snapshot_type.Single: mask = 0xFFFFFFFF;
+                    case Snapshot_type.SNTYPE_FLOAT: mask = 0xFFFFFFFF;
                         break;
-                    case Snapshot_type.Unknown: break;
-                    case Snapshot_type.Double: mask = 0xFFFFFFFFFFFFFFFF;
+                    case Snapshot_type.SNTYPE_UNKNOWN: break;
+                    case Snapshot_type.SNTYPE_DOUBLE: mask = 0xFFFFFFFFFFFFFFFF;
                         break;
                     default: break;
                 }
@@ -593,24 +576,24 @@ namespace WelnoTro
 
                     switch (eType)
                     {
-                        case Snapshot_type.Bit: maskStringLen = 1;
+                        case Snapshot_type.SNTYPE_BOOL: maskStringLen = 1;
                             break;
-                        case Snapshot_type.Word: maskStringLen = 16;
+                        case Snapshot_type.SNTYPE_UINT16: maskStringLen = 16;
                             break;
-                        case Snapshot_type.Restw: maskStringLen = 16;
+                        case Snapshot_type.SNTYPE_INT16: maskStringLen = 16;
                             break;
-                        case Snapshot_type.Dword: maskStringLen = 32;
+                        case Snapshot_type.SNTYPE_UINT32: maskStringLen = 32;
                             break;
-                        case Snapshot_type.Restdw: maskStringLen = 32;
+                        case Snapshot_type.SNTYPE_INT32: maskStringLen = 32;
                             break;
-                        case Snapshot_type.Qword: maskStringLen = 64;
+                        case Snapshot_type.SNTYPE_INT64: maskStringLen = 64;
                             break;
-                        case Snapshot_type.Restqw: maskStringLen = 64;
+                        case Snapshot_type.SNTYPE_UINT64: maskStringLen = 64;
                             break;
-                        case Snapshot_type.Single: maskStringLen = 32;
+                        case Snapshot_type.SNTYPE_FLOAT: maskStringLen = 32;
                             break;
-                        case Snapshot_type.Unknown: throw new Exception("Unkown snapshot type");
-                        case Snapshot_type.Double: maskStringLen = 64;
+                        case Snapshot_type.SNTYPE_UNKNOWN: throw new Exception("Unkown snapshot type");
+                        case Snapshot_type.SNTYPE_DOUBLE: maskStringLen = 64;
                             break;
                         default: throw new Exception("Unkown snapshot type");
                     }
@@ -672,40 +655,40 @@ namespace WelnoTro
                 __new_value = value;
                 switch (eType)
                 {
-                    case Snapshot_type.Bit:
+                    case Snapshot_type.SNTYPE_BOOL:
                         break;
-                    case Snapshot_type.Word:
-                    case Snapshot_type.Restw:
+                    case Snapshot_type.SNTYPE_UINT16:
+                    case Snapshot_type.SNTYPE_INT16:
                         #region
-                        // Values beyond 16 bits saturate to 0xFFFF for Word and 0x7FFF for Restw.
-                        // In-range values are stored unchanged, so a Restw can still hold up to
+                        // Values beyond 16 bits saturate to 0xFFFF for UINT16 and 0x7FFF for INT16.
+                        // In-range values are stored unchanged, so an INT16 can still hold up to
                         // 0xFFFF.
                         if (BitConverter.ToUInt64(_rawValue, 0) > 0xFFFF)
                         {
-                            __new_value = (eType == Snapshot_type.Word) ? (UInt32)0xFFFF : (UInt32)0x7FFF;
+                            __new_value = (eType == Snapshot_type.SNTYPE_UINT16) ? (UInt32)0xFFFF : (UInt32)0x7FFF;
                         }
                         #endregion
                         break;
-                    case Snapshot_type.Dword:
-                    case Snapshot_type.Restdw:
+                    case Snapshot_type.SNTYPE_UINT32:
+                    case Snapshot_type.SNTYPE_INT32:
                         #region
                         if (BitConverter.ToUInt64(_rawValue, 0) > (UInt32)UInt32.MaxValue)
                         {
-                            // Dword saturates at 0xFFFFFFFF and Restdw at 0x7FFFFFFF.
-                            __new_value = (eType == Snapshot_type.Dword) ? (UInt64)0xFFFFFFFF : 0x7FFFFFFF;
+                            // UINT32 saturates at 0xFFFFFFFF and INT32 at 0x7FFFFFFF.
+                            __new_value = (eType == Snapshot_type.SNTYPE_UINT32) ? (UInt64)0xFFFFFFFF : 0x7FFFFFFF;
                         }
                         #endregion
                         break;
-                    case Snapshot_type.Qword:
-                    case Snapshot_type.Restqw:
+                    case Snapshot_type.SNTYPE_INT64:
+                    case Snapshot_type.SNTYPE_UINT64:
                         break;
                     
-                    case Snapshot_type.Single:
+                    case Snapshot_type.SNTYPE_FLOAT:
                         break;
                     
-                    case Snapshot_type.Unknown: break;
+                    case Snapshot_type.SNTYPE_UNKNOWN: break;
                     
-                    case Snapshot_type.Double:
+                    case Snapshot_type.SNTYPE_DOUBLE:
                         break;
                     default:
                         break;
@@ -775,24 +758,24 @@ namespace WelnoTro
 
                 switch (eType)
                 {
-                    case Snapshot_type.Bit: typeLen = 1;
+                    case Snapshot_type.SNTYPE_BOOL: typeLen = 1;
                         break;
-                    case Snapshot_type.Word: typeLen = 16;
+                    case Snapshot_type.SNTYPE_UINT16: typeLen = 16;
                         break;
-                    case Snapshot_type.Restw: typeLen = 16;
+                    case Snapshot_type.SNTYPE_INT16: typeLen = 16;
                         break;
-                    case Snapshot_type.Dword: typeLen = 32;
+                    case Snapshot_type.SNTYPE_UINT32: typeLen = 32;
                         break;
-                    case Snapshot_type.Restdw: typeLen = 32;
+                    case Snapshot_type.SNTYPE_INT32: typeLen = 32;
                         break;
-                    case Snapshot_type.Qword: typeLen = 64;
+                    case Snapshot_type.SNTYPE_INT64: typeLen = 64;
                         break;
-                    case Snapshot_type.Restqw: typeLen = 64;
+                    case Snapshot_type.SNTYPE_UINT64: typeLen = 64;
                         break;
-                    case Snapshot_type.Single: typeLen = 32;
+                    case Snapshot_type.SNTYPE_FLOAT: typeLen = 32;
                         break;
-                    case Snapshot_type.Unknown: throw new Exception("Unkown snapshot type");
-                    case Snapshot_type.Double: typeLen = 64;
+                    case Snapshot_type.SNTYPE_UNKNOWN: throw new Exception("Unkown snapshot type");
+                    case Snapshot_type.SNTYPE_DOUBLE: typeLen = 64;
                         break;
                     default: throw new Exception("Unkown snapshot type");
                 }
@@ -875,13 +858,13 @@ namespace WelnoTro
 
 
             if ((reprNode = Mon_Utils.GetXmlNodeByName(destionation, "Representation")) == null)
-                Mon_Utils.CreateXmlChild(destionation, "Representation").InnerText = (vrRepr == view_repr.View_Hex) ? "Hex" :
-                            ((vrRepr == view_repr.View_Bin) ? "Bin" :
-                            (vrRepr == view_repr.View_Dec) ? "Dec" : "#unknown");
+                Mon_Utils.CreateXmlChild(destionation, "Representation").InnerText = (vrRepr == view_repr.HEX_repr) ? "Hex" :
+                            ((vrRepr == view_repr.BIN_repr) ? "Bin" :
+                            (vrRepr == view_repr.DEC_repr) ? "Dec" : "#unknown");
             else
-                reprNode.InnerText = (vrRepr == view_repr.View_Hex) ? "Hex" :
-                            ((vrRepr == view_repr.View_Bin) ? "Bin" :
-                            (vrRepr == view_repr.View_Dec) ? "Dec" : "#unknown");
+                reprNode.InnerText = (vrRepr == view_repr.HEX_repr) ? "Hex" :
+                            ((vrRepr == view_repr.BIN_repr) ? "Bin" :
+                            (vrRepr == view_repr.DEC_repr) ? "Dec" : "#unknown");
 
             if ((spaceNode = Mon_Utils.GetXmlNodeByName(destionation, "Space")) == null)
                 Mon_Utils.CreateXmlChild(destionation, "Space").InnerText = System.Convert.ToString(iSpace);
@@ -995,38 +978,38 @@ namespace WelnoTro
         {
             switch (type)
             {
-                case Snapshot_type.Bit: return 1;
-                case Snapshot_type.Word: return (16);
-                case Snapshot_type.Restw: return (16);
-                case Snapshot_type.Dword: return (32);
-                case Snapshot_type.Restdw: return (32);
-                case Snapshot_type.Qword: return (64);
-                case Snapshot_type.Restqw: return (64);
-                case Snapshot_type.Single: return (32);
-                case Snapshot_type.Unknown: break;
-                case Snapshot_type.Double: return (64);
+                case Snapshot_type.SNTYPE_BOOL: return 1;
+                case Snapshot_type.SNTYPE_UINT16: return (16);
+                case Snapshot_type.SNTYPE_INT16: return (16);
+                case Snapshot_type.SNTYPE_UINT32: return (32);
+                case Snapshot_type.SNTYPE_INT32: return (32);
+                case Snapshot_type.SNTYPE_INT64: return (64);
+                case Snapshot_type.SNTYPE_UINT64: return (64);
+                case Snapshot_type.SNTYPE_FLOAT: return (32);
+                case Snapshot_type.SNTYPE_UNKNOWN: break;
+                case Snapshot_type.SNTYPE_DOUBLE: return (64);
                 default: break;
             }
             throw new Exception("Unkown snapshot type");
         }
         /// <summary>
-        /// Counts in 16-bit units: Word is 1, Dword and Single are 2, and the 64-bit types are 4.
-        /// Bit also counts as 1.
+        /// Counts in 16-bit units: UINT16 is 1, UINT32 and FLOAT are 2, and the 64-bit types are 4.
+        /// BOOL also counts as 1.
         /// </summary>
         public static int GetTypeByteLen(Snapshot_type type)
         {
             switch (type)
             {
-                case Snapshot_type.Bit: return 1;
-                case Snapshot_type.Word: return 1;
-                case Snapshot_type.Restw: return 1;
-                case Snapshot_type.Dword: return 2;
-                case Snapshot_type.Restdw: return 2;
-                case Snapshot_type.Qword: return 4;
-                case Snapshot_type.Restqw: return 4;
-                case Snapshot_type.Single: return 2;
-                case Snapshot_type.Unknown: break;
-                case Snapshot_type.Double: return 4;
+                case Snapshot_type.SNTYPE_BOOL: return 1;
+                case Snapshot_type.SNTYPE_UINT16: return 1;
+                case Snapshot_type.SNTYPE_INT16: return 1;
+                case Snapshot_type.SNTYPE_UINT32: return 2;
+                case Snapshot_type.SNTYPE_INT32: return 2;
+                case Snapshot_type.SNTYPE_INT64: return 4;
+                case Snapshot_type.SNTYPE_UINT64: return 4;
+                case Snapshot_type.SNTYPE_FLOAT: return 2;
+                case Snapshot_type.SNTYPE_UNKNOWN: break;
+                case Snapshot_type.SNTYPE_DOUBLE: return 4;
                 default: break;
             }
             throw new Exception("Unkown snapshot type");
@@ -1046,10 +1029,10 @@ namespace WelnoTro
         {
             strName = "";
             intAddress = 0;
-            vrRepr = view_repr.View_Dec;
+            vrRepr = view_repr.DEC_repr;
             State = false;
             oNode = null;
-            eType = Snapshot_type.Bit;
+            eType = Snapshot_type.SNTYPE_BOOL;
             iSpace = (int)Misc_types.IN;
             bHexAddress = false;
             sStatFalse = "F";

@@ -9,13 +9,7 @@ namespace WelnoTro
     {
         Little,
         Big,
-        Mixed,
-        LittleEndian = Little,
-        little = Little,
-        BigEndian = Big,
-        big = Big,
-        SwappedWords = Mixed,
-        swapped = Mixed
+        Mixed
     }
 
     /// <summary>

@@ -33,13 +33,13 @@ namespace WelnoTro
                 // The whole array is reversed, so BitConverter reads it in the host's order on a
                 // little-endian machine. Example: {0x12,0x34} becomes {0x34,0x12}, and asUInt16
                 // gives 0x1234.
-                case EndianType.BigEndian:
+                case EndianType.Big:
                     Array.Reverse(_value);
                     break;
 
                 // Each byte pair is swapped: {A,B,C,D} becomes {B,A,D,C}. With an odd length, the
                 // last byte stays in place.
-                case EndianType.SwappedWords:
+                case EndianType.Mixed:
                     for (int i = 1; i < _value.Length; i += 2)
                     {
                         byte tmp = _value[i];
@@ -48,8 +48,8 @@ namespace WelnoTro
 
                     }
                     break;
-                // LittleEndian bytes are kept exactly as they arrived.
-                case EndianType.LittleEndian:
+                // Little-endian bytes are kept exactly as they arrived.
+                case EndianType.Little:
                     break;
             }
         }
@@ -288,7 +288,7 @@ namespace WelnoTro
             strFriendlyName = "";
             // Counters start in decimal form. Address and Width are not set here, so they stay 0
             // until configured.
-            vrRepr = view_repr.decimal_repr;           // Default value should be overide
+            vrRepr = view_repr.DEC_repr;           // Default value should be overide
             lngValue = 0;               // Default value should be overide
 			oNode = null;
         }

@@ -235,10 +235,10 @@ namespace WelnoTro
                     Snapshot_type NewType = Mon_Utils.StringToSnapshotType(comboBoxSnapshotType.Items[comboBoxSnapshotType.SelectedIndex].ToString());
 
                     SnapshotItemInTag.Type = NewType;
-                    // A Boolean_mask type always shows as Boolean. The representation is then
+                    // A BOOL type always shows in decimal. The representation is then
                     // written to XML together with the type.
-                    if (NewType == Snapshot_type.Boolean_mask)
-                        SnapshotItemInTag.Repr = view_repr.Boolean;
+                    if (NewType == Snapshot_type.SNTYPE_BOOL)
+                        SnapshotItemInTag.Repr = view_repr.DEC_repr;
                     // This self-assignment is deliberate. It re-runs the MaskString setter so the
                     // Boolean interpretation is recomputed for the new type.
                     SnapshotItemInTag.MaskString = SnapshotItemInTag.MaskString;//refresh Bool interpretation
@@ -355,22 +355,22 @@ namespace WelnoTro
                     //Nie powinno być możliwości zmiany na: dziesitny, szestnatkowy ani binrany dla tych funkcji.
                     if (snItem.Space == 1 || snItem.Space == 2)
                     {
-                        snItem.Type = Snapshot_type.Boolean_bit;
+                        snItem.Type = Snapshot_type.SNTYPE_BOOL;
 
                         Node = Mon_Utils.GetXmlNodeByName(snItem.Node, @"Type");
                         if (Node != null)
                         {
-                            Node.InnerText = Mon_Utils.SnapshotTypeToString(Snapshot_type.Boolean_bit);
+                            Node.InnerText = Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_BOOL);
                             monDataContainer.Save();
                         }
                     }
-                    else if (snItem.Type == Snapshot_type.Boolean_bit)
+                    else if (snItem.Type == Snapshot_type.SNTYPE_BOOL)
                     {
-                        snItem.Type = Snapshot_type.Word;
+                        snItem.Type = Snapshot_type.SNTYPE_UINT16;
 
                         Node = Mon_Utils.GetXmlNodeByName(snItem.Node, @"Type");
                         if (Node != null)
-                            Node.InnerText = Mon_Utils.SnapshotTypeToString(Snapshot_type.Word);
+                            Node.InnerText = Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT16);
                     }
                     //reset mask
                     snItem.MaskString = snItem.MaskString;

@@ -413,26 +413,26 @@ namespace WelnoTro
           {
             List<ushort> data = new List<ushort>();
             // NewValue is split into 16-bit words. Only as many words as the type needs are taken:
-            // 1 for BINARY, COUNTER16 and SPECIAL1, 2 for TIME, FLOAT and COUNTER32, and 4 for
-            // COUNTER64, DOUBLE and DATETIME.
+            // 1 for BOOL, UINT16 and INT16, 2 for INT32, FLOAT and UINT32, and 4 for
+            // UINT64, DOUBLE and INT64.
             byte[] bytes = BitConverter.GetBytes(cs.Item(index).NewValue);
             // Little: the value's own bytes in reverse, so that its words are taken as for big.
-            if (this.monDataContainer.Endian == EndianType.little)
+            if (this.monDataContainer.Endian == EndianType.Little)
               Array.Reverse((Array) bytes, 0, 2 * CSnapshotItem.GetTypeByteLen(cs.Item(index).Type));
-            if (cs.Item(index).Type == Snapshot_type.BINARY)
+            if (cs.Item(index).Type == Snapshot_type.SNTYPE_BOOL)
               data.Add(BitConverter.ToUInt16(bytes, 0));
-            else if (cs.Item(index).Type == Snapshot_type.COUNTER16 || cs.Item(index).Type == Snapshot_type.SPECIAL1)
+            else if (cs.Item(index).Type == Snapshot_type.SNTYPE_UINT16 || cs.Item(index).Type == Snapshot_type.SNTYPE_INT16)
             {
               data.Add(BitConverter.ToUInt16(bytes, 0));
             }
             else
             {
-              if (cs.Item(index).Type == Snapshot_type.TIME || cs[index].Type == Snapshot_type.FLOAT || cs[index].Type == Snapshot_type.COUNTER32)
+              if (cs.Item(index).Type == Snapshot_type.SNTYPE_INT32 || cs[index].Type == Snapshot_type.SNTYPE_FLOAT || cs[index].Type == Snapshot_type.SNTYPE_UINT32)
               {
                 // With the swapped layout, words are sent from the lowest byte offset up.
                 // Otherwise they are sent from the highest offset down, which reverses the word
                 // order.
-                if (this.monDataContainer.Endian == EndianType.swapped)
+                if (this.monDataContainer.Endian == EndianType.Mixed)
                 {
                   data.Add(BitConverter.ToUInt16(bytes, 0));
                   data.Add(BitConverter.ToUInt16(bytes, 2));
@@ -443,9 +443,9 @@ namespace WelnoTro
                   data.Add(BitConverter.ToUInt16(bytes, 0));
                 }
               }
-              else if (cs[index].Type == Snapshot_type.COUNTER64 || cs[index].Type == Snapshot_type.DOUBLE || cs[index].Type == Snapshot_type.DATETIME)
+              else if (cs[index].Type == Snapshot_type.SNTYPE_UINT64 || cs[index].Type == Snapshot_type.SNTYPE_DOUBLE || cs[index].Type == Snapshot_type.SNTYPE_INT64)
               {
-                if (this.monDataContainer.Endian == EndianType.swapped)
+                if (this.monDataContainer.Endian == EndianType.Mixed)
                 {
                   data.Add(BitConverter.ToUInt16(bytes, 0));
                   data.Add(BitConverter.ToUInt16(bytes, 2));
@@ -621,13 +621,13 @@ namespace WelnoTro
       string str;
       switch (Repr)
       {
-        case view_repr.HEX:
+        case view_repr.HEX_repr:
           str = "Hex";
           break;
-        case view_repr.BIN:
+        case view_repr.BIN_repr:
           str = "Bin";
           break;
-        case view_repr.DEC:
+        case view_repr.DEC_repr:
           str = "Dec";
           break;
         default:
@@ -727,23 +727,23 @@ namespace WelnoTro
     }
 
     /// <summary>
-    /// Register spaces (3 and 4) offer the numeric types. Every other space offers only BINARY.
+    /// Register spaces (3 and 4) offer the numeric types. Every other space offers only BOOL.
     /// </summary>
     private void FillSnapshotsTypeCombo(CSnapshotItem s)
     {
       this.comboBoxSnapshotType.Items.Clear();
       if (s.Space == 4 || s.Space == 3)
       {
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.COUNTER16));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SPECIAL1));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.FLOAT));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.COUNTER32));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.COUNTER64));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.DOUBLE));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.TIME));
+        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT16));
+        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_INT16));
+        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_FLOAT));
+        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT32));
+        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT64));
+        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_DOUBLE));
+        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_INT32));
       }
       else
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.BINARY));
+        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_BOOL));
     }
 
     /// <summary>
@@ -779,7 +779,7 @@ namespace WelnoTro
         return 0L;
       switch (this.monDataContainer.Endian)
       {
-        case EndianType.little:
+        case EndianType.Little:
           int shift = 0;
           for (int index = 0; index < length; ++index)
           {
@@ -787,11 +787,11 @@ namespace WelnoTro
             shift += 8;
           }
           break;
-        case EndianType.big:
+        case EndianType.Big:
           for (int index = 0; index < length; ++index)
             num = (long) tab[index] | num << 8;
           break;
-        case EndianType.swapped:
+        case EndianType.Mixed:
           for (int index = length - 1; index > -1; index += -2)
             num = (long) tab[index - 1] << 8 | (long) tab[index] | num << 16;
           break;

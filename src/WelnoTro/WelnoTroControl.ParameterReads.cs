@@ -4,6 +4,7 @@ using System.Data;
 using System.Windows.Forms;
 using MT_vc;
 using MT_cs;
+using MT_um;
 using System.Diagnostics;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -106,34 +107,34 @@ namespace WelnoTro
 		{
 			switch(snapshot.Type)
 			{
-				case (CSnapshotItem.SnapshotTypes.SNPT8BitAnsiCharacter):
+				case (Snapshot_type.SNTYPE_BOOL):
 					return 1;
 				
-				case (CSnapshotItem.SnapshotTypes.SNPT8BitHexValue):
+				case (Snapshot_type.SNTYPE_UINT16):
 					return 1;
 
-				case (CSnapshotItem.SnapshotTypes.SNPT8BitValue):
+				case (Snapshot_type.SNTYPE_INT16):
 					return 1;
 				
-				case (CSnapshotItem.SnapshotTypes.SNPT16BitHexValue):
+				case (Snapshot_type.SNTYPE_UINT32):
 					return 2;
 
-				case (CSnapshotItem.SnapshotTypes.SNPT16BitValue):
+				case (Snapshot_type.SNTYPE_INT32):
 					return 2;
 
-				case (CSnapshotItem.SnapshotTypes.SNPT32BitHexValue):
+				case (Snapshot_type.SNTYPE_UINT64):
 					return 4;
 
-				case (CSnapshotItem.SnapshotTypes.SNPT32BitValue):
+				case (Snapshot_type.SNTYPE_INT64):
 					return 4;
 
-				case (CSnapshotItem.SnapshotTypes.SNPTStandardUTC):
+				case (Snapshot_type.SNTYPE_FLOAT):
 					return 2;
 
-				case (CSnapshotItem.SnapshotTypes.SNPTString):
+				case (Snapshot_type.SNTYPE_STRING):
 					break;
 
-				case (CSnapshotItem.SnapshotTypes.SNPTStringFloat):
+				case (Snapshot_type.SNTYPE_DOUBLE):
 					return 4;
 			}
 			return 0;
@@ -888,42 +889,42 @@ namespace WelnoTro
 			Acount = 1u - list[start].Address + item.Address;
 			switch(item.Type)
 			{
-				case (CSnapshotItem.SnapshotTypes.SNPT8BitHexValue):
+				case (Snapshot_type.SNTYPE_UINT16):
 					// For a datasize above 2, integer division makes 16/(datasize*8) equal to 0.
 					// The uint subtraction then wraps around.
 					Acount += (16u / (datasize * 8)) - 1;
 					break;
 
-				case (CSnapshotItem.SnapshotTypes.SNPT8BitValue):
+				case (Snapshot_type.SNTYPE_INT16):
 					Acount += (16u / (datasize * 8)) - 1;
 					break;
 				
-				case (CSnapshotItem.SnapshotTypes.SNPT16BitHexValue):
+				case (Snapshot_type.SNTYPE_UINT32):
 					Acount += (32u / (datasize * 8)) - 1;
 					break;
 
-				case (CSnapshotItem.SnapshotTypes.SNPT16BitValue):
+				case (Snapshot_type.SNTYPE_INT32):
 					Acount += (32u / (datasize * 8)) - 1;
 					break;
 
-				case (CSnapshotItem.SnapshotTypes.SNPT32BitHexValue):
+				case (Snapshot_type.SNTYPE_UINT64):
 					Acount += (64u / (datasize * 8)) - 1;
 					break;
 
-				case (CSnapshotItem.SnapshotTypes.SNPT32BitValue):
+				case (Snapshot_type.SNTYPE_INT64):
 					Acount += (64u / (datasize * 8)) - 1;
 					break;
 
-				case (CSnapshotItem.SnapshotTypes.SNPTStandardUTC):
+				case (Snapshot_type.SNTYPE_FLOAT):
 					Acount += (32u / (datasize * 8)) - 1;
 					break;
 
-				case (CSnapshotItem.SnapshotTypes.SNPTString):
+				case (Snapshot_type.SNTYPE_STRING):
 					// String items cannot be placed in a register block, so they are rejected the
 					// same way as an unknown type.
 					throw new Exception("Nieznany typ parametru widoku");
 
-				case (CSnapshotItem.SnapshotTypes.SNPTStringFloat):
+				case (Snapshot_type.SNTYPE_DOUBLE):
 					Acount += (64u / (datasize * 8)) - 1;
 					break;
 

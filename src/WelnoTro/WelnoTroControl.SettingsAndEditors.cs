@@ -312,7 +312,7 @@ namespace WelnoTro
                 CSnapshotItem SnapshotItem = uiSnapshotNewValueTextEdit.Tag as CSnapshotItem;
                 Int64 snapshotNewValue = 0;
 
-                if (SnapshotItem.Type == Snapshot_type.FLOAT32)
+                if (SnapshotItem.Type == Snapshot_type.SNTYPE_FLOAT)
                 {
                     float floatValue;
                     // Text that does not parse as a float leaves NewValue unchanged, and no error

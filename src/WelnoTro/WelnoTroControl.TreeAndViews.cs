@@ -346,13 +346,13 @@ namespace WelnoTro
                     // representations show "#unknown".
                     switch (pout.Repr)
                     {
-                        case MT_um.view_repr.view_hex:
+                        case MT_um.view_repr.HEX_repr:
                             reprName = "Hex";
                             break;
-                        case MT_um.view_repr.view_bin:
+                        case MT_um.view_repr.BIN_repr:
                             reprName = "Bin";
                             break;
-                        case MT_um.view_repr.view_dec:
+                        case MT_um.view_repr.DEC_repr:
                             reprName = "Dec";
                             break;
                         default:
@@ -365,8 +365,8 @@ namespace WelnoTro
                     if (pout.NoError)
                     {
                         // The counter value is formatted according to its representation, with
-                        // snp_real passed as the value type.
-                        item.SubItems.Add(GetAnalogValue(pout.Value, pout.Repr, Snapshot_type.snp_real)).Tag = pout;
+                        // INT32 passed as the value type.
+                        item.SubItems.Add(GetAnalogValue(pout.Value, pout.Repr, Snapshot_type.SNTYPE_INT32)).Tag = pout;
                     }
                     else
                     {
@@ -385,13 +385,13 @@ namespace WelnoTro
                     string reprName;
                     switch (pout.Repr)
                     {
-                        case MT_um.view_repr.view_hex:
+                        case MT_um.view_repr.HEX_repr:
                             reprName = "Hex";
                             break;
-                        case MT_um.view_repr.view_bin:
+                        case MT_um.view_repr.BIN_repr:
                             reprName = "Bin";
                             break;
-                        case MT_um.view_repr.view_dec:
+                        case MT_um.view_repr.DEC_repr:
                             reprName = "Dec";
                             break;
                         default:
@@ -403,7 +403,7 @@ namespace WelnoTro
                     //Uzupełnij wartość, jeśli nie wystąpił błąd
                     if (pout.NoError)
                     {
-                        item.SubItems[2].Text = GetAnalogValue(pout.Value, pout.Repr, Snapshot_type.snp_real);
+                        item.SubItems[2].Text = GetAnalogValue(pout.Value, pout.Repr, Snapshot_type.SNTYPE_INT32);
                     }
                     else
                     {
@@ -458,12 +458,12 @@ namespace WelnoTro
                 // The selected tree node's tag holds the snapshot container for this user view.
                 CSnapshotContainer snapshots = MonTreeView.SelectedNode.Tag as CSnapshotContainer;
 
-                // The Stan column exists only when at least one snapshot is a bit (snp_bit). The
+                // The Stan column exists only when at least one snapshot is a bit (BOOL). The
                 // status texts describe a zero or non-zero state, which applies only to bits.
                 bool bHasFault = false;
                 for (int f = 0; f < snapshots.Count; ++f)
                 {
-                    if (snapshots[f].Type == Snapshot_type.snp_bit)
+                    if (snapshots[f].Type == Snapshot_type.SNTYPE_BOOL)
                     {
                         bHasFault = true;
                         break;
@@ -528,14 +528,14 @@ namespace WelnoTro
                             // A mask is shown only for the word, number and string types listed
                             // here. Other types get an empty cell so the column positions stay
                             // aligned.
-                            if (snp.Type == Snapshot_type.snp_int ||
-                                snp.Type == Snapshot_type.snp_word ||
-                                snp.Type == Snapshot_type.snp_dword ||
-                                snp.Type == Snapshot_type.snp_qword ||
-                                snp.Type == Snapshot_type.snp_real ||
-                                snp.Type == Snapshot_type.snp_lreal ||
-                                snp.Type == Snapshot_type.snp_string ||
-                                snp.Type == Snapshot_type.snp_byte)
+                            if (snp.Type == Snapshot_type.SNTYPE_INT16 ||
+                                snp.Type == Snapshot_type.SNTYPE_UINT16 ||
+                                snp.Type == Snapshot_type.SNTYPE_UINT32 ||
+                                snp.Type == Snapshot_type.SNTYPE_UINT64 ||
+                                snp.Type == Snapshot_type.SNTYPE_INT32 ||
+                                snp.Type == Snapshot_type.SNTYPE_INT64 ||
+                                snp.Type == Snapshot_type.SNTYPE_DOUBLE ||
+                                snp.Type == Snapshot_type.SNTYPE_FLOAT)
                             {
                                 item.SubItems.Add(snp.MaskString).Tag = snp;
                             }
@@ -616,14 +616,14 @@ namespace WelnoTro
                             item.SubItems[2].Text = snp.HexAddress ? string.Format("{0:X}#H", snp.Address).ToUpper() : Convert.ToString(snp.Address) + "#D";
                             col = 3;
                             item.SubItems[3].Text = Mon_Utils.SnapshotTypeToString(snp.Type);
-                            if (snp.Type == Snapshot_type.snp_int ||
-                                snp.Type == Snapshot_type.snp_word ||
-                                snp.Type == Snapshot_type.snp_dword ||
-                                snp.Type == Snapshot_type.snp_qword ||
-                                snp.Type == Snapshot_type.snp_real ||
-                                snp.Type == Snapshot_type.snp_lreal ||
-                                snp.Type == Snapshot_type.snp_string ||
-                                snp.Type == Snapshot_type.snp_byte)
+                            if (snp.Type == Snapshot_type.SNTYPE_INT16 ||
+                                snp.Type == Snapshot_type.SNTYPE_UINT16 ||
+                                snp.Type == Snapshot_type.SNTYPE_UINT32 ||
+                                snp.Type == Snapshot_type.SNTYPE_UINT64 ||
+                                snp.Type == Snapshot_type.SNTYPE_INT32 ||
+                                snp.Type == Snapshot_type.SNTYPE_INT64 ||
+                                snp.Type == Snapshot_type.SNTYPE_DOUBLE ||
+                                snp.Type == Snapshot_type.SNTYPE_FLOAT)
                             {
                                 col = 4;
                                 item.SubItems[4].Text = snp.MaskString;
@@ -719,7 +719,7 @@ namespace WelnoTro
 
                 for (int f = 0; f < monDataContainer.BuildInSnapshots.Count; ++f)
                 {
-                    if (monDataContainer.BuildInSnapshots[f].Type == Snapshot_type.snp_bit)
+                    if (monDataContainer.BuildInSnapshots[f].Type == Snapshot_type.SNTYPE_BOOL)
                     {
                         bHasFault = true;
                         break;
@@ -914,7 +914,7 @@ namespace WelnoTro
 
                 for (int f = 0; f < monDataContainer.FlowSnapshots.Count; ++f)
                 {
-                    if (monDataContainer.FlowSnapshots[f].Type == Snapshot_type.snp_bit)
+                    if (monDataContainer.FlowSnapshots[f].Type == Snapshot_type.SNTYPE_BOOL)
                     {
                         bHasFault = true;
                         break;

@@ -35,9 +35,9 @@ namespace WelnoTro
                 bool WierszeZmienione = false;
                 
                 // The "Stan" column is needed only when at least one snapshot has type
-                // SNAPSHOT_AC. One such item is enough to show the column for every row.
+                // BOOL. One such item is enough to show the column for every row.
                 for (int loop2 = 0; loop2 < monDataContainer.RFIDSnapshots.Count; loop2++)
-                    if (monDataContainer.RFIDSnapshots[loop2].Type == Snapshot_type.SNAPSHOT_AC)
+                    if (monDataContainer.RFIDSnapshots[loop2].Type == Snapshot_type.SNTYPE_BOOL)
                     {
                         StatusVisible = true;
                         break;
@@ -57,7 +57,7 @@ namespace WelnoTro
                 }
                 else  //refresh
                 {
-                    // A refresh can find that an AC snapshot has appeared since the last full
+                    // A refresh can find that a BOOL snapshot has appeared since the last full
                     // build. In that case the column is added here, with the default width because
                     // GetColWidth is not consulted.
                     if (RightListView.Columns.Count==2)
@@ -67,7 +67,7 @@ namespace WelnoTro
                             WierszeZmienione = true;
                         }
                 }
-                // This applies to both full builds and refreshes. If no AC snapshot is left, a
+                // This applies to both full builds and refreshes. If no BOOL snapshot is left, a
                 // third column from an earlier build is removed so the header matches the rows.
                 if(!StatusVisible)
                     if(RightListView.Columns.Count==3) 
@@ -209,7 +209,7 @@ namespace WelnoTro
 
         /// <summary>
         /// Same layout and rules as the RFID view, applied to the analog snapshot list. The status
-        /// column appears only if some item is SNAPSHOT_AC, and refresh rewrites rows by index.
+        /// column appears only if some item is BOOL, and refresh rewrites rows by index.
         /// </summary>
         private void FillAnalogSnapshotsView(Boolean RefreshOnly)
         {
@@ -223,7 +223,7 @@ namespace WelnoTro
                 int k;
                 bool WierszeZmienione = false;
                 for (int loop2 = 0; loop2 < monDataContainer.AnalogSnapshots.Count; loop2++)
-                    if (monDataContainer.AnalogSnapshots[loop2].Type == Snapshot_type.SNAPSHOT_AC)
+                    if (monDataContainer.AnalogSnapshots[loop2].Type == Snapshot_type.SNTYPE_BOOL)
                     {
                         StatusVisible = true;
                         break;
@@ -398,9 +398,9 @@ namespace WelnoTro
                 bool StatusVisible = false;
                 int k;
                 bool WierszeZmienione = false;
-                // Any single SNAPSHOT_AC item makes the status column visible for the whole list.
+                // Any single BOOL item makes the status column visible for the whole list.
                 for (int loop2 = 0; loop2 < monDataContainer.OneWireSnapshots.Count; loop2++)
-                    if (monDataContainer.OneWireSnapshots[loop2].Type == Snapshot_type.SNAPSHOT_AC)
+                    if (monDataContainer.OneWireSnapshots[loop2].Type == Snapshot_type.SNTYPE_BOOL)
                     {
                         StatusVisible = true;
                         break;
@@ -701,18 +701,18 @@ namespace WelnoTro
                     // shows "#unknown" rather than failing.
                     switch (AIItem.Repr)
                     {
-                        case view_repr.VIEW_REPR_HEX: formatedValue = "Hex"; break;
-                        case view_repr.VIEW_REPR_BIN: formatedValue = "Bin"; break;
-                        case view_repr.VIEW_REPR_DEC: formatedValue = "Dec"; break;
+                        case view_repr.HEX_repr: formatedValue = "Hex"; break;
+                        case view_repr.BIN_repr: formatedValue = "Bin"; break;
+                        case view_repr.DEC_repr: formatedValue = "Dec"; break;
                         default: formatedValue = "#unknown"; break;
                     }
                     AIItemView.SubItems.Add(formatedValue).Tag = AIItem;
 
                     if (AIItem.NoError)
                     {
-                        // The value is formatted by GetAnalogValue with SNAPSHOT_AI, so decimal
+                        // The value is formatted by GetAnalogValue with UINT16, so decimal
                         // mode always prints the integer and never the float reinterpretation.
-                        AIItemView.SubItems.Add(GetAnalogValue(AIItem.Value, AIItem.Repr, Snapshot_type.SNAPSHOT_AI)).Tag = AIItem;
+                        AIItemView.SubItems.Add(GetAnalogValue(AIItem.Value, AIItem.Repr, Snapshot_type.SNTYPE_UINT16)).Tag = AIItem;
                         AIItemView.SubItems.Add(Convert.ToString(AIItem.LoLo)).Tag = AIItem;
                         AIItemView.SubItems.Add(Convert.ToString(AIItem.Lo)).Tag = AIItem;
                         AIItemView.SubItems.Add(Convert.ToString(AIItem.Hi)).Tag = AIItem;
@@ -737,9 +737,9 @@ namespace WelnoTro
                     AIItemView.Text = preparedTitle;
                     switch (AIItem.Repr)
                     {
-                        case view_repr.VIEW_REPR_HEX: formatedValue = "Hex"; break;
-                        case view_repr.VIEW_REPR_BIN: formatedValue = "Bin"; break;
-                        case view_repr.VIEW_REPR_DEC: formatedValue = "Dec"; break;
+                        case view_repr.HEX_repr: formatedValue = "Hex"; break;
+                        case view_repr.BIN_repr: formatedValue = "Bin"; break;
+                        case view_repr.DEC_repr: formatedValue = "Dec"; break;
                         default: formatedValue = "#unknown"; break;
                     }
                     // The representation is refreshed even after a read error, because it is a
@@ -748,7 +748,7 @@ namespace WelnoTro
                     if (AIItem.NoError)
                     {
                         // Indexes 2 to 7 must follow the column order set up in the full build.
-                        AIItemView.SubItems[2].Text = GetAnalogValue(AIItem.Value, AIItem.Repr, Snapshot_type.SNAPSHOT_AI);
+                        AIItemView.SubItems[2].Text = GetAnalogValue(AIItem.Value, AIItem.Repr, Snapshot_type.SNTYPE_UINT16);
                         AIItemView.SubItems[3].Text = AIItem.LoLo.ToString();
                         AIItemView.SubItems[4].Text = AIItem.Lo.ToString();
                         AIItemView.SubItems[5].Text = AIItem.Hi.ToString();
@@ -791,25 +791,25 @@ namespace WelnoTro
         /// Formats a raw analog value for display. HEX gives uppercase digits with a "#H" suffix,
         /// so 255 becomes "FF#H"; a negative long prints as its full 16-digit two's-complement
         /// form. BIN is delegated to GetBinaryString with the snapshot type. DEC prints the integer
-        /// unless the type is SNAPSHOT_UD. Any other representation leaves the result null.
+        /// unless the type is FLOAT. Any other representation leaves the result null.
         /// </summary>
         private string GetAnalogValue(long value, view_repr r, Snapshot_type  type)
         {
             string ss = null;
             switch (r)
             {
-                case view_repr.VIEW_REPR_HEX:
+                case view_repr.HEX_repr:
                     // The ToUpper call affects only the digits, because "X" already produces
                     // uppercase letters and the suffix is literal.
                     ss = string.Format("{0:X}#H", value).ToUpper();
                     break;
-                case view_repr.VIEW_REPR_BIN:
+                case view_repr.BIN_repr:
                     ss = GetBinaryString(value, type);
                     break;
-                case view_repr.VIEW_REPR_DEC:
-                    if (type == Snapshot_type.SNAPSHOT_UD)
+                case view_repr.DEC_repr:
+                    if (type == Snapshot_type.SNTYPE_FLOAT)
                     {
-                        // For SNAPSHOT_UD the value carries a float bit pattern rather than an
+                        // For FLOAT the value carries a float bit pattern rather than an
                         // integer. The first four bytes produced by BitConverter, which are the
                         // low 32 bits on a little-endian machine, are reinterpreted as a
                         // single-precision float. For example, 0x3F800000 shows as 1 instead of

@@ -146,9 +146,9 @@ namespace WelnoTro
 								// The representation combo order is HEX = 0, BIN = 1, DEC = 2.
 								// comboBoxAnalogRepresent_SelectedIndexChanged maps indexes back
 								// with the same order, so both places must change together.
-								case view_repr.REP_BIN: comboBoxRepresentation.SelectedIndex = 1; break;
-								case view_repr.REP_DEC: comboBoxRepresentation.SelectedIndex = 2; break;
-								case view_repr.REP_HEX: comboBoxRepresentation.SelectedIndex = 0; break;
+								case view_repr.BIN_repr: comboBoxRepresentation.SelectedIndex = 1; break;
+								case view_repr.DEC_repr: comboBoxRepresentation.SelectedIndex = 2; break;
+								case view_repr.HEX_repr: comboBoxRepresentation.SelectedIndex = 0; break;
 							}
 
 							comboBoxRepresentation.Left = subItem.Bounds.Left + 2;
@@ -171,9 +171,9 @@ namespace WelnoTro
 							view_repr repr = (subItem.Tag as CAIItem).Repr;
 							switch (repr)
 							{
-								case view_repr.REP_BIN: comboBoxRepresentation.SelectedIndex = 1; break;
-								case view_repr.REP_DEC: comboBoxRepresentation.SelectedIndex = 2; break;
-								case view_repr.REP_HEX: comboBoxRepresentation.SelectedIndex = 0; break;
+								case view_repr.BIN_repr: comboBoxRepresentation.SelectedIndex = 1; break;
+								case view_repr.DEC_repr: comboBoxRepresentation.SelectedIndex = 2; break;
+								case view_repr.HEX_repr: comboBoxRepresentation.SelectedIndex = 0; break;
 							}
 
 							comboBoxRepresentation.Left = subItem.Bounds.Left + 2;
@@ -266,14 +266,14 @@ namespace WelnoTro
 							CSnapshotItem snap = subItem.Tag as CSnapshotItem;
 							// Masks are offered only for the integer snapshot types. Bit, Float
 							// and Unknown snapshots get no mask editor.
-							if ((snap.Type == Snapshot_type.Int16) ||
-								(snap.Type == Snapshot_type.UInt16) ||
-								(snap.Type == Snapshot_type.UInt32) ||
-								(snap.Type == Snapshot_type.Int64) ||
-								(snap.Type == Snapshot_type.Int32) ||
-								(snap.Type == Snapshot_type.UInt64) ||
-								(snap.Type == Snapshot_type.UInt8) ||
-								(snap.Type == Snapshot_type.Int8))
+							if ((snap.Type == Snapshot_type.SNTYPE_INT16) ||
+								(snap.Type == Snapshot_type.SNTYPE_UINT16) ||
+								(snap.Type == Snapshot_type.SNTYPE_UINT32) ||
+								(snap.Type == Snapshot_type.SNTYPE_INT64) ||
+								(snap.Type == Snapshot_type.SNTYPE_INT32) ||
+								(snap.Type == Snapshot_type.SNTYPE_UINT64) ||
+								(snap.Type == Snapshot_type.SNTYPE_DOUBLE) ||
+								(snap.Type == Snapshot_type.SNTYPE_FLOAT))
 							{
 
 								if (snap != null)
@@ -294,9 +294,9 @@ namespace WelnoTro
 							view_repr repr = (subItem.Tag as CSnapshotItem).Repr;
 							switch (repr)
 							{
-								case view_repr.REP_BIN: comboBoxRepresentation.SelectedIndex = 1; break;
-								case view_repr.REP_DEC: comboBoxRepresentation.SelectedIndex = 2; break;
-								case view_repr.REP_HEX: comboBoxRepresentation.SelectedIndex = 0; break;
+								case view_repr.BIN_repr: comboBoxRepresentation.SelectedIndex = 1; break;
+								case view_repr.DEC_repr: comboBoxRepresentation.SelectedIndex = 2; break;
+								case view_repr.HEX_repr: comboBoxRepresentation.SelectedIndex = 0; break;
 							}
 
 							comboBoxRepresentation.Left = subItem.Bounds.Left + 2;
@@ -344,7 +344,7 @@ namespace WelnoTro
 						if (ColNumber == 7) // Status Names
 						{
 							CSnapshotItem snap = item.Tag as CSnapshotItem;
-							if ((snap != null) && (snap.Type == Snapshot_type.Bit))
+							if ((snap != null) && (snap.Type == Snapshot_type.SNTYPE_BOOL))
 							{
 								textTrue.Text = snap.StatusName_true;
 								textFalse.Text = snap.StatusName_false;
@@ -438,17 +438,17 @@ namespace WelnoTro
 			switch (type)
 			{
 				// Unknown and Float have no fixed bit width, so they cannot be shown in binary.
-				case Snapshot_type.Unknown: throw (new Exception("#UNKNOWN"));
-				case Snapshot_type.Bit: BinLen = 1; break;
-				case Snapshot_type.Int16: BinLen = 16; break; // 16
-				case Snapshot_type.UInt16: BinLen = 16; break; // 16
-				case Snapshot_type.Int32: BinLen = 32; break; // 32
-				case Snapshot_type.UInt32: BinLen = 32; break; // 32
-				case Snapshot_type.Int64: BinLen = 64; break; // 64
-				case Snapshot_type.UInt64: BinLen = 64; break; // 64
-				case Snapshot_type.Int8: BinLen = 16; break; // 16
-				case Snapshot_type.Float: throw (new Exception("#11"));
-				case Snapshot_type.UInt8: BinLen = 64; break; // 64
+				case Snapshot_type.SNTYPE_UNKNOWN: throw (new Exception("#UNKNOWN"));
+				case Snapshot_type.SNTYPE_BOOL: BinLen = 1; break;
+				case Snapshot_type.SNTYPE_INT16: BinLen = 16; break; // 16
+				case Snapshot_type.SNTYPE_UINT16: BinLen = 16; break; // 16
+				case Snapshot_type.SNTYPE_INT32: BinLen = 32; break; // 32
+				case Snapshot_type.SNTYPE_UINT32: BinLen = 32; break; // 32
+				case Snapshot_type.SNTYPE_INT64: BinLen = 64; break; // 64
+				case Snapshot_type.SNTYPE_UINT64: BinLen = 64; break; // 64
+				case Snapshot_type.SNTYPE_FLOAT: BinLen = 16; break; // 16
+				case Snapshot_type.SNTYPE_STRING: throw (new Exception("#11"));
+				case Snapshot_type.SNTYPE_DOUBLE: BinLen = 64; break; // 64
 				default: throw (new Exception("#11"));
 			}
 
@@ -486,9 +486,9 @@ namespace WelnoTro
 					CAIItem analog = subItem.Tag as CAIItem;
 					switch (comboBoxRepresentation.SelectedIndex)
 					{
-						case 0: analog.Repr = view_repr.REP_HEX; break;
-						case 1: analog.Repr = view_repr.REP_BIN; break;
-						case 2: analog.Repr = view_repr.REP_DEC; break;
+						case 0: analog.Repr = view_repr.HEX_repr; break;
+						case 1: analog.Repr = view_repr.BIN_repr; break;
+						case 2: analog.Repr = view_repr.DEC_repr; break;
 					}
 					SaveReprToXml(analog.Node, analog.Repr);
 					monDataContainer.Save();
@@ -499,19 +499,19 @@ namespace WelnoTro
 					CSnapshotItem snap = subItem.Tag as CSnapshotItem;
 					switch (comboBoxRepresentation.SelectedIndex) // converting mode by combobox
 					{
-						case 0: snap.Repr = view_repr.REP_HEX; break;
+						case 0: snap.Repr = view_repr.HEX_repr; break;
 						// Choosing BIN or DEC turns an Int8 snapshot into Int32. SnapshotTypeToXml
 						// below persists that type change together with the representation.
 						case 1:
 							{
-								snap.Repr = view_repr.REP_BIN;
-								if (snap.Type == Snapshot_type.Int8)
-								{ snap.Type = Snapshot_type.Int32; }
+								snap.Repr = view_repr.BIN_repr;
+								if (snap.Type == Snapshot_type.SNTYPE_FLOAT)
+								{ snap.Type = Snapshot_type.SNTYPE_INT32; }
 							}; break;
 						case 2:
 							{
-								snap.Repr = view_repr.REP_DEC;
-								if (snap.Type == Snapshot_type.Int8) { snap.Type = Snapshot_type.Int32; }
+								snap.Repr = view_repr.DEC_repr;
+								if (snap.Type == Snapshot_type.SNTYPE_FLOAT) { snap.Type = Snapshot_type.SNTYPE_INT32; }
 							}; break;
 					}
 					SaveReprToXml(snap.Node, snap.Repr);
@@ -524,9 +524,9 @@ namespace WelnoTro
 					CCounterItem cntr = subItem.Tag as CCounterItem;
 					switch (comboBoxRepresentation.SelectedIndex) // converting mode by combobox
 					{
-						case 0: cntr.Repr = view_repr.REP_HEX; break;
-						case 1: cntr.Repr = view_repr.REP_BIN; break;
-						case 2: cntr.Repr = view_repr.REP_DEC; break;
+						case 0: cntr.Repr = view_repr.HEX_repr; break;
+						case 1: cntr.Repr = view_repr.BIN_repr; break;
+						case 2: cntr.Repr = view_repr.DEC_repr; break;
 					}
 					SaveReprToXml(cntr.Node, cntr.Repr);
 					monDataContainer.Save();
@@ -751,7 +751,7 @@ namespace WelnoTro
 						// Analog inputs and counters both map to space 4 as Int16 values.
 						snap.Space = 4;
 						snap.Address = ai.Address;
-						snap.Type = Snapshot_type.Int16;
+						snap.Type = Snapshot_type.SNTYPE_INT16;
 					}
 					else if (SelectedObject is CCounterItem)
 					{
@@ -759,7 +759,7 @@ namespace WelnoTro
 						snap.Name = comboBoxPins.Text;
 						snap.Address = cn.Address;
 						snap.Space = 4;
-						snap.Type = Snapshot_type.Int16;
+						snap.Type = Snapshot_type.SNTYPE_INT16;
 					}
 					else if (SelectedObject is CSnapshotItem)
 					{
@@ -785,13 +785,13 @@ namespace WelnoTro
 						{
 							snap.Address = bi.Address;
 							snap.Space = 2;
-							snap.Type = Snapshot_type.Bit;
+							snap.Type = Snapshot_type.SNTYPE_BOOL;
 						}
 						if (monDataContainer.BinaryOutputs.Contains(bi))
 						{
 							snap.Address = bi.Address;
 							snap.Space = 1;
-							snap.Type = Snapshot_type.Bit;
+							snap.Type = Snapshot_type.SNTYPE_BOOL;
 						}
 					}
 				}

@@ -113,9 +113,9 @@ namespace WelnoTro.Tests
     public class MonitorValueTests
     {
         [Theory]
-        [InlineData(EndianType.LittleEndian, new byte[] { 0x78, 0x56, 0x34, 0x12 })]
-        [InlineData(EndianType.BigEndian, new byte[] { 0x12, 0x34, 0x56, 0x78 })]
-        [InlineData(EndianType.SwappedWords, new byte[] { 0x56, 0x78, 0x12, 0x34 })]
+        [InlineData(EndianType.Little, new byte[] { 0x78, 0x56, 0x34, 0x12 })]
+        [InlineData(EndianType.Big, new byte[] { 0x12, 0x34, 0x56, 0x78 })]
+        [InlineData(EndianType.Mixed, new byte[] { 0x56, 0x78, 0x12, 0x34 })]
         public void ReadsEachByteOrder(EndianType endian, byte[] data)
         {
             CMonitorValue value = new CMonitorValue(data, endian);
