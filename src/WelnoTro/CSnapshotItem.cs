@@ -747,7 +747,8 @@ namespace WelnoTro
         }
         /// <summary>
         /// The item is editable only when the mask covers every bit of the type width and the space
-        /// is OUT or DISP. For 64-bit types the loop builds a value of all ones.
+        /// is Counter (3) or BinaryOutput (1). For 64-bit types the loop builds a value of all
+        /// ones.
         /// </summary>
         public Boolean CanEdit
         {
@@ -787,7 +788,7 @@ namespace WelnoTro
                     tmp_mask = (tmp_mask * 2) + 1;
                 }
 
-                if (((__mask & tmp_mask) == tmp_mask) && (iSpace == (int)Misc_types.OUT || iSpace == (int)Misc_types.DISP))
+                if (((__mask & tmp_mask) == tmp_mask) && (iSpace == (int)SnapshotItemSpaces.Counter || iSpace == (int)SnapshotItemSpaces.BinaryOutput))
                 {
                     return true;
                 }
@@ -895,9 +896,9 @@ namespace WelnoTro
         #endregion
 
         /// <summary>
-        /// Parses typed input according to the space. DISP accepts only true, false, 0 or 1. OUT
-        /// tries decimal, then hex, then the bit words, then a float whose 32-bit pattern is
-        /// returned in the low bytes. Any other space throws.
+        /// Parses typed input according to the space. BinaryOutput (1) accepts only true, false, 0
+        /// or 1. Counter (3) tries decimal, then hex, then the bit words, then a float whose 32-bit
+        /// pattern is returned in the low bytes. Any other space throws.
         /// </summary>
         public long ParseString(string value)
         {
@@ -917,7 +918,7 @@ namespace WelnoTro
 
             switch (iSpace)
             {
-                case (int)Misc_types.DISP:
+                case (int)SnapshotItemSpaces.BinaryOutput:
                     {
                         matchSBit = patternSBit.Match(value);
                         if (matchSBit.Success)
@@ -927,7 +928,7 @@ namespace WelnoTro
                         }
                         else throw new Exception("Error!");
                     }
-                case (int)Misc_types.OUT:
+                case (int)SnapshotItemSpaces.Counter:
                     {
                         matchDec = patternDec.Match(value);
                         matchHex = patternHex.Match(value);
@@ -1033,7 +1034,7 @@ namespace WelnoTro
             State = false;
             oNode = null;
             eType = Snapshot_type.SNTYPE_BOOL;
-            iSpace = (int)Misc_types.IN;
+            iSpace = (int)SnapshotItemSpaces.BinaryInput;
             bHexAddress = false;
             sStatFalse = "F";
             sStatTrue = "T";

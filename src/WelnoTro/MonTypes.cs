@@ -23,16 +23,6 @@ namespace WelnoTro
     }
 
     /// <summary>
-    ///     Przestrzenie parametru widoku: 1 wyswietlanie (bit), 2 wejscia, 3 wyjscia (rejestry).
-    /// </summary>
-    public enum Misc_types
-    {
-        DISP = 1,
-        IN = 2,
-        OUT = 3
-    }
-
-    /// <summary>
     ///     Rodzaj pinu sterownika (z tablicy RESOURCE/PINS pliku .mtc).
     /// </summary>
     public enum PINNODETYPE

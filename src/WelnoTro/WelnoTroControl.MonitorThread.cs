@@ -170,7 +170,7 @@ namespace WelnoTro
       data.Addr = (ushort) list[0].Address;
       data.Num = (ushort) (1U + (list[list.Count - 1].Address - list[0].Address));
       // Space 2 selects binary inputs. ReadBinaryOutputs uses Space 1 for outputs.
-      data.Space = (byte) 2;
+      data.Space = (byte) CSnapshotItem.SnapshotItemSpaces.BinaryInput;
       if (this.ConnMode == ConnState.STATE_UDP || this.ConnMode == ConnState.STATE_TCP || this.ConnMode == ConnState.STATE_COM)
       {
         MtcTransfer mtcTransfer = mon.transfer;
@@ -206,7 +206,7 @@ namespace WelnoTro
       this.SortBIList(list);
       data.Addr = (ushort) list[0].Address;
       data.Num = (ushort) (1U + (list[list.Count - 1].Address - list[0].Address));
-      data.Space = (byte) 1;
+      data.Space = (byte) CSnapshotItem.SnapshotItemSpaces.BinaryOutput;
       if (this.ConnMode == ConnState.STATE_UDP || this.ConnMode == ConnState.STATE_TCP || this.ConnMode == ConnState.STATE_COM)
       {
         MtcTransfer mtcTransfer = mon.transfer;
@@ -242,7 +242,7 @@ namespace WelnoTro
           dataArray[index] = new RtuData();
         dataArray[index].Addr = (ushort) this.monDataContainer.Counters[index].Address;
         dataArray[index].Num = (ushort) this.monDataContainer.Counters[index].Width;
-        dataArray[index].Space = (byte) 3;
+        dataArray[index].Space = (byte) CSnapshotItem.SnapshotItemSpaces.Counter;
       }
       if (this.ConnMode == ConnState.STATE_UDP || this.ConnMode == ConnState.STATE_TCP || this.ConnMode == ConnState.STATE_COM)
       {
@@ -290,7 +290,7 @@ namespace WelnoTro
           dataArray[index] = new RtuData();
         dataArray[index].Addr = (ushort) this.monDataContainer.AnalogInputs[index].Address;
         dataArray[index].Num = (ushort) 1;
-        dataArray[index].Space = (byte) 4;
+        dataArray[index].Space = (byte) CSnapshotItem.SnapshotItemSpaces.AnalogInput;
       }
       if (this.ConnMode == ConnState.STATE_UDP || this.ConnMode == ConnState.STATE_TCP || this.ConnMode == ConnState.STATE_COM)
       {
@@ -409,7 +409,7 @@ namespace WelnoTro
       {
         if (cs.Item(index).RequestToWriteValue)
         {
-          if (cs.Item(index).Space == 3)
+          if (cs.Item(index).Space == (int) CSnapshotItem.SnapshotItemSpaces.Counter)
           {
             List<ushort> data = new List<ushort>();
             // NewValue is split into 16-bit words. Only as many words as the type needs are taken:
@@ -732,7 +732,7 @@ namespace WelnoTro
     private void FillSnapshotsTypeCombo(CSnapshotItem s)
     {
       this.comboBoxSnapshotType.Items.Clear();
-      if (s.Space == 4 || s.Space == 3)
+      if (s.Space == (int) CSnapshotItem.SnapshotItemSpaces.AnalogInput || s.Space == (int) CSnapshotItem.SnapshotItemSpaces.Counter)
       {
         this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT16));
         this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_INT16));

@@ -600,7 +600,7 @@ namespace WelnoTro
 				Int32 Tail;
 
 				rtudata.Addr = (UInt16)list[start].Address;
-				rtudata.Space = 2;
+				rtudata.Space = (byte)CSnapshotItem.SnapshotItemSpaces.BinaryInput;
 				// Point count covers the whole address span, including addresses with no item in
 				// the list. Example: start 5 and end 12 give 8 points.
 				Acount = (UInt16)(1 - list[start].Address + list[end].Address);
@@ -663,7 +663,7 @@ namespace WelnoTro
 				Int32 Tail;
 
 				rtudata.Addr = (UInt16)list[start].Address;
-				rtudata.Space = 1;
+				rtudata.Space = (byte)CSnapshotItem.SnapshotItemSpaces.BinaryOutput;
 				Acount = (UInt16)(1 - list[start].Address + list[end].Address);
 				rtudata.Num = Acount;
 				Tail = ((Acount % 8)!=0) ? 1 : 0;
@@ -718,7 +718,7 @@ namespace WelnoTro
 				UInt32 crr;
 
 				rtudata.Addr = (UInt16)list[start].Address;
-				rtudata.Space = 4;
+				rtudata.Space = (byte)CSnapshotItem.SnapshotItemSpaces.AnalogInput;
 				// Num is a register count that spans the block up to the end of its last item's
 				// value, not an item count.
 				rtudata.Num = (UInt16)GetResultDataBlockSize(ref list, this.InputRegDataSize, start, end);
@@ -781,7 +781,7 @@ namespace WelnoTro
 				uint crr;
 
 				rtudata.Addr = (UInt16)list[start].Address;
-				rtudata.Space = 3;
+				rtudata.Space = (byte)CSnapshotItem.SnapshotItemSpaces.Counter;
 				rtudata.Num = (UInt16)GetResultDataBlockSize(ref list, this.HoldRegDataSize, start, end);
 
 				if ((mon.transfer is MtcTransfer) && mon.transfer.ReadRtu(rtudata))
@@ -854,7 +854,7 @@ namespace WelnoTro
 			// trying to get data block size of INPUT_REGISTERS
 			RtuData rtuDataInputReg = new RtuData();
             rtuDataInputReg.Addr = (UInt16)0x00;
-			rtuDataInputReg.Space = 4;
+			rtuDataInputReg.Space = (byte)CSnapshotItem.SnapshotItemSpaces.AnalogInput;
 			rtuDataInputReg.Num = 0x0001;
 
 			if((mon.transfer is MtcTransfer) && mon.transfer.ReadRtu(rtuDataInputReg) && (rtuDataInputReg.Data is byte[]))
@@ -865,7 +865,7 @@ namespace WelnoTro
 			// trying to get data block size of HOLD_REGISTERS_RW
 			RtuData rtuDataHoldReg = new RtuData();
             rtuDataHoldReg.Addr = (UInt16)0x00;
-			rtuDataHoldReg.Space = 3;
+			rtuDataHoldReg.Space = (byte)CSnapshotItem.SnapshotItemSpaces.Counter;
 			rtuDataHoldReg.Num = 0x0001;
 
 			if((mon.transfer is MtcTransfer) && mon.transfer.ReadRtu(rtuDataHoldReg) && (rtuDataHoldReg.Data is byte[]))

@@ -311,9 +311,10 @@ namespace WelnoTro
 							CSnapshotItem snap = item.Tag as CSnapshotItem;
 							// Values can be written only for spaces 1 and 3, and only when the
 							// snapshot allows editing.
-							if ((snap != null) && ((snap.Space == 1) || (snap.Space == 3)) && (snap.CanEdit == true))
+							if ((snap != null) && ((snap.Space == (int)CSnapshotItem.SnapshotItemSpaces.BinaryOutput) ||
+								(snap.Space == (int)CSnapshotItem.SnapshotItemSpaces.Counter)) && (snap.CanEdit == true))
 							{
-								if (snap.Space == 1)
+								if (snap.Space == (int)CSnapshotItem.SnapshotItemSpaces.BinaryOutput)
 								{
 									// In space 1 (the space given to binary outputs), a
 									// double-click toggles the bit instead of opening an editor. A
@@ -749,7 +750,7 @@ namespace WelnoTro
 						CAIItem ai = SelectedObject as CAIItem;
 						snap.Name = comboBoxPins.Text;
 						// Analog inputs and counters both map to space 4 as Int16 values.
-						snap.Space = 4;
+						snap.Space = (int)CSnapshotItem.SnapshotItemSpaces.AnalogInput;
 						snap.Address = ai.Address;
 						snap.Type = Snapshot_type.SNTYPE_INT16;
 					}
@@ -758,7 +759,7 @@ namespace WelnoTro
 						CCounterItem cn = SelectedObject as CCounterItem;
 						snap.Name = comboBoxPins.Text;
 						snap.Address = cn.Address;
-						snap.Space = 4;
+						snap.Space = (int)CSnapshotItem.SnapshotItemSpaces.AnalogInput;
 						snap.Type = Snapshot_type.SNTYPE_INT16;
 					}
 					else if (SelectedObject is CSnapshotItem)
@@ -784,13 +785,13 @@ namespace WelnoTro
 						if (monDataContainer.BinaryInputs.Contains(bi))
 						{
 							snap.Address = bi.Address;
-							snap.Space = 2;
+							snap.Space = (int)CSnapshotItem.SnapshotItemSpaces.BinaryInput;
 							snap.Type = Snapshot_type.SNTYPE_BOOL;
 						}
 						if (monDataContainer.BinaryOutputs.Contains(bi))
 						{
 							snap.Address = bi.Address;
-							snap.Space = 1;
+							snap.Space = (int)CSnapshotItem.SnapshotItemSpaces.BinaryOutput;
 							snap.Type = Snapshot_type.SNTYPE_BOOL;
 						}
 					}

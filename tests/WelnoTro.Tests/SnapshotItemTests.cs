@@ -96,14 +96,14 @@ namespace WelnoTro.Tests
             item.Type = Snapshot_type.SNTYPE_UINT16;
             Assert.Equal("65535#D", item.MaskString);
             Assert.Equal(0xFFFFul, item.Mask);
-            item.Space = (int)Misc_types.OUT;
+            item.Space = (int)CSnapshotItem.SnapshotItemSpaces.Counter;
             Assert.True(item.CanEdit);
         }
 
         [Fact]
         public void OutputValuesParseHexInEitherCase()
         {
-            CSnapshotItem item = new CSnapshotItem { Space = (int)Misc_types.OUT };
+            CSnapshotItem item = new CSnapshotItem { Space = (int)CSnapshotItem.SnapshotItemSpaces.Counter };
             Assert.Equal(255, item.ParseString("FF"));
             Assert.Equal(26, item.ParseString("1A#H"));
         }
