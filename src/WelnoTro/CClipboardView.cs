@@ -36,9 +36,9 @@ namespace WelnoTro
         /// <param name="s">Obiekt przedstawiajacy widok</param>
         public CClipboardView(CSnapshotContainer s)
         {
-            // Requires the container's SvaXmlNode to be set; the outer element itself is not
+            // Requires the container's MtvXmlNode to be set; the outer element itself is not
             // copied.
-            _viewBody = s.SvaXmlNode.InnerXml;
+            _viewBody = s.MtvXmlNode.InnerXml;
         }
 
         /// <summary>

@@ -36,8 +36,8 @@ namespace WelnoTro
         /// </summary>
         public CSnapshotContainer()
         {
-            // Starts empty; Name and SvaXmlNode stay null until set, so SaveContainer needs
-            // SvaXmlNode assigned first.
+            // Starts empty; Name and MtvXmlNode stay null until set, so SaveContainer needs
+            // MtvXmlNode assigned first.
             SnapshotsList = new ArrayList();
         }
 
@@ -74,7 +74,7 @@ namespace WelnoTro
         /// <summary>
         ///     Gets or sets XML NODE of view (if exists)
         /// </summary>
-        public XmlNode SvaXmlNode
+        public XmlNode MtvXmlNode
         {
             get
             {

@@ -98,7 +98,7 @@ namespace WelnoTro
             }
             else throw (new Exception("Invalid string"));
         }
-        private void _setRequestToWriteValie()
+        private void _setRequestToWriteValue()
         { __request_to_write_value = true; }
         /// <summary>
         /// Stores the mask clipped to the item's type width and rebuilds the display string in the
@@ -824,42 +824,42 @@ namespace WelnoTro
         /// </summary>
         public void SaveToXml(XmlNode DestNode)
         {
-            XmlNode destionation;
+            XmlNode destination;
             if (DestNode == null)
-                destionation = oNode;
+                destination = oNode;
             else
-                destionation = DestNode;
+                destination = DestNode;
 
 
             XmlNode nameNode, addrNode, reprNode, spaceNode, typeNode, showAddAsNode, maskNode;
 
 
-            if ((nameNode = Mon_Utils.GetXmlNodeByName(destionation, "Name")) == null)
-                Mon_Utils.CreateXmlChild(destionation, "Name").InnerText = strName;
+            if ((nameNode = Mon_Utils.GetXmlNodeByName(destination, "Name")) == null)
+                Mon_Utils.CreateXmlChild(destination, "Name").InnerText = strName;
             else
                 nameNode.InnerText = strName;
 
-            if (destionation.Attributes["id"] == null)
+            if (destination.Attributes["id"] == null)
             {
-                destionation.Attributes.Append(destionation.OwnerDocument.CreateAttribute("id"));
+                destination.Attributes.Append(destination.OwnerDocument.CreateAttribute("id"));
             }
             ValueType _id_backup = _id;
             // The doubled braces write literal braces, giving "{value}".
-            destionation.Attributes["id"].Value = String.Format("{{{0}}}", _id_backup);
+            destination.Attributes["id"].Value = String.Format("{{{0}}}", _id_backup);
 
 
 
 
 
 
-            if ((addrNode = Mon_Utils.GetXmlNodeByName(destionation, "Address")) == null)
-                Mon_Utils.CreateXmlChild(destionation, "Address").InnerText = System.Convert.ToString(intAddress);
+            if ((addrNode = Mon_Utils.GetXmlNodeByName(destination, "Address")) == null)
+                Mon_Utils.CreateXmlChild(destination, "Address").InnerText = System.Convert.ToString(intAddress);
             else
                 addrNode.InnerText = System.Convert.ToString(intAddress);
 
 
-            if ((reprNode = Mon_Utils.GetXmlNodeByName(destionation, "Representation")) == null)
-                Mon_Utils.CreateXmlChild(destionation, "Representation").InnerText = (vrRepr == view_repr.HEX_repr) ? "Hex" :
+            if ((reprNode = Mon_Utils.GetXmlNodeByName(destination, "Representation")) == null)
+                Mon_Utils.CreateXmlChild(destination, "Representation").InnerText = (vrRepr == view_repr.HEX_repr) ? "Hex" :
                             ((vrRepr == view_repr.BIN_repr) ? "Bin" :
                             (vrRepr == view_repr.DEC_repr) ? "Dec" : "#unknown");
             else
@@ -867,30 +867,30 @@ namespace WelnoTro
                             ((vrRepr == view_repr.BIN_repr) ? "Bin" :
                             (vrRepr == view_repr.DEC_repr) ? "Dec" : "#unknown");
 
-            if ((spaceNode = Mon_Utils.GetXmlNodeByName(destionation, "Space")) == null)
-                Mon_Utils.CreateXmlChild(destionation, "Space").InnerText = System.Convert.ToString(iSpace);
+            if ((spaceNode = Mon_Utils.GetXmlNodeByName(destination, "Space")) == null)
+                Mon_Utils.CreateXmlChild(destination, "Space").InnerText = System.Convert.ToString(iSpace);
             else
                 spaceNode.InnerText = System.Convert.ToString(iSpace);
 
 
-            if ((typeNode = Mon_Utils.GetXmlNodeByName(destionation, "Type")) == null)
-                Mon_Utils.CreateXmlChild(destionation, "Type").InnerText = Mon_Utils.SnapshotTypeToString(eType);
+            if ((typeNode = Mon_Utils.GetXmlNodeByName(destination, "Type")) == null)
+                Mon_Utils.CreateXmlChild(destination, "Type").InnerText = Mon_Utils.SnapshotTypeToString(eType);
             else
                 typeNode.InnerText = Mon_Utils.SnapshotTypeToString(eType);
 
 
-            if ((showAddAsNode = Mon_Utils.GetXmlNodeByName(destionation, "ShowAddAsHex")) == null)
-                Mon_Utils.CreateXmlChild(destionation, "ShowAddAsHex").InnerText = bHexAddress ? "True" : "False";
+            if ((showAddAsNode = Mon_Utils.GetXmlNodeByName(destination, "ShowAddAsHex")) == null)
+                Mon_Utils.CreateXmlChild(destination, "ShowAddAsHex").InnerText = bHexAddress ? "True" : "False";
             else
                 showAddAsNode.InnerText = bHexAddress ? "True" : "False";
 
             // Uses the MaskString getter, so an unset string is saved in its fallback form.
-            if ((maskNode = Mon_Utils.GetXmlNodeByName(destionation, "Mask")) == null)
-                Mon_Utils.CreateXmlChild(destionation, "Mask").InnerText = MaskString;
+            if ((maskNode = Mon_Utils.GetXmlNodeByName(destination, "Mask")) == null)
+                Mon_Utils.CreateXmlChild(destination, "Mask").InnerText = MaskString;
             else
                 maskNode.InnerText = MaskString;
 
-            Mon_Utils.SaveStatusToXml(destionation, sStatTrue, sStatFalse);
+            Mon_Utils.SaveStatusToXml(destination, sStatTrue, sStatFalse);
 
         }
         #endregion

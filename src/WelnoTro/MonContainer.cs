@@ -322,7 +322,7 @@ namespace WelnoTro
                     UserSnapshots.Add(xms);
                     // The container keeps its XML node so later edits can be written back to the
                     // same element.
-                    xms.SvaXmlNode = node;
+                    xms.MtvXmlNode = node;
                     for (int k = 0; k < node.ChildNodes.Count; k++)
                     {
                         XmlNode node2 = node.ChildNodes[k];
@@ -381,7 +381,7 @@ namespace WelnoTro
             XmlNode node = Mon_Utils.CreateXmlChild(XmlSnapshotsContainerParentNode, "SNAPSHOTCONTAINER");
             Mon_Utils.CreateXmlChild(node, "Name").InnerText = name;
 
-            sc.SvaXmlNode = node;
+            sc.MtvXmlNode = node;
 
             // This saves right away, so the new empty element is written to disk even before any
             // items are added.

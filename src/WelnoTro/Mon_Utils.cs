@@ -282,8 +282,8 @@ namespace WelnoTro
 
                 // Each container is re-pointed at its fresh node so later SaveContainer calls
                 // write there and not into a detached old node.
-                item.SvaXmlNode = node;
-                item.SaveContainerToXml(item.SvaXmlNode);
+                item.MtvXmlNode = node;
+                item.SaveContainerToXml(item.MtvXmlNode);
             }
         }   
 

@@ -395,11 +395,11 @@ namespace WelnoTro
         /// All limits and the deadzone start at 0, so they are all equal until the configuration
         /// sets them.
         /// </summary>
-        private int blnLoLo;            // Limits
-        private int blnLo;              // Limits
-        private int blnHi;              // Limits
-        private int blnHiHi;            // Limits
-        private int blnDb;              // Deadzone
+        private int intLoLo;            // Limits
+        private int intLo;              // Limits
+        private int intHi;              // Limits
+        private int intHiHi;            // Limits
+        private int intDb;              // Deadzone
         private bool blNoError;			// Response
 
 		private ValueType _id;
@@ -426,11 +426,11 @@ namespace WelnoTro
 			strName = "Unknown";			// Default value should be overide
             strFriendlyName = "";
             intValue = 0;					// Default value should be overide
-            blnLoLo = 0;                    // Default value should be overide
-            blnLo = 0;                      // Default value should be overide
-            blnHi = 0;                      // Default value should be overide
-            blnHiHi = 0;                    // Default value should be overide
-            blnDb = 0;                      // Default value should be overide
+            intLoLo = 0;                    // Default value should be overide
+            intLo = 0;                      // Default value should be overide
+            intHi = 0;                      // Default value should be overide
+            intHiHi = 0;                    // Default value should be overide
+            intDb = 0;                      // Default value should be overide
             oNode = null;					// Default value should be overide
 			_signed = false;                // Default value should be overide
         }
@@ -473,32 +473,32 @@ namespace WelnoTro
 		
         public int LoLo
         {
-            get { return blnLoLo; }
-            set { blnLoLo = value; }
+            get { return intLoLo; }
+            set { intLoLo = value; }
         }
 
         public int Lo
         {
-            get { return blnLo; }
-            set { blnLo = value; }
+            get { return intLo; }
+            set { intLo = value; }
         }
 
         public int Hi
         {
-            get { return blnHi; }
-            set { blnHi = value; }
+            get { return intHi; }
+            set { intHi = value; }
         }
 
         public int HiHi
         {
-            get { return blnHiHi; }
-            set { blnHiHi = value; }
+            get { return intHiHi; }
+            set { intHiHi = value; }
         }
 
         public int Db
         {
-            get { return blnDb; }
-            set { blnDb = value; }
+            get { return intDb; }
+            set { intDb = value; }
         }
 
         public uint Address

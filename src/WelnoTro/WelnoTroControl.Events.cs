@@ -309,10 +309,10 @@ namespace WelnoTro
                 {
                     editedSnapshot.Name = e.Label;
 
-                    XmlNode NameNode = Mon_Utils.GetXmlNodeByName(editedSnapshot.SvaXmlNode, "Name");
+                    XmlNode NameNode = Mon_Utils.GetXmlNodeByName(editedSnapshot.MtvXmlNode, "Name");
                     // Older entries may lack a Name element, so it is created on the first rename.
                     if (NameNode == null)
-                        NameNode = Mon_Utils.CreateXmlChild(editedSnapshot.SvaXmlNode, "Name");
+                        NameNode = Mon_Utils.CreateXmlChild(editedSnapshot.MtvXmlNode, "Name");
 
                     NameNode.InnerText = e.Label;
                     monDataContainer.Save();
@@ -350,7 +350,7 @@ namespace WelnoTro
                         monDataContainer.Save();
                     }
 
-                    //SAVE modified PROPERTIES TO SVA 
+                    //SAVE modified PROPERTIES TO MTV
                     //Wyświetlaj jako: powinno w przypadku modbusa zawsze stać Boolean Bit dla kodów funkcyjnych 1,2.
                     //Nie powinno być możliwości zmiany na: dziesitny, szestnatkowy ani binrany dla tych funkcji.
                     if (snItem.Space == 1 || snItem.Space == 2)
@@ -572,8 +572,8 @@ namespace WelnoTro
                     // place.
                     BuildListViewView(MonTreeView.SelectedNode, false);
 
-                    //Save in sva XML
-                    mContainer.SaveContainerToXml(mContainer.SvaXmlNode);
+                    //Save in the .mtv file
+                    mContainer.SaveContainerToXml(mContainer.MtvXmlNode);
                     monDataContainer.Save();
                 }
             }
@@ -663,13 +663,13 @@ namespace WelnoTro
                             monDataContainer.UserSnapshots.Insert(calculatedNewIndex, dragFromNode.Tag as CSnapshotContainer);
                         }
 
-                        //Save Position in sva.xml
+                        //Save Position in the .mtv file
                         CSnapshotContainer dragFromContainer = dragFromNode.Tag as CSnapshotContainer;
                         // Both containers are written back to their own XML nodes before the file
                         // is saved.
-                        dragFromContainer.SaveContainerToXml(dragFromContainer.SvaXmlNode);
+                        dragFromContainer.SaveContainerToXml(dragFromContainer.MtvXmlNode);
                         CSnapshotContainer dragToContainer = dragToNode.Tag as CSnapshotContainer;
-                        dragToContainer.SaveContainerToXml(dragToContainer.SvaXmlNode);
+                        dragToContainer.SaveContainerToXml(dragToContainer.MtvXmlNode);
 
                         monDataContainer.Save();
 
@@ -679,7 +679,7 @@ namespace WelnoTro
                             if (viewNode.Tag == dragFromNode.Tag) MonTreeView.SelectedNode = viewNode;
                         BuildListViewView(MonTreeView.SelectedNode, /*Refresh*/ false);
 
-                        //Save container order in sva.xml
+                        //Save container order in the .mtv file
                         Mon_Utils.SaveCollectionsCollectionToXml(monDataContainer.UserSnapshots, monDataContainer.XmlSnapshotsContainerParentNode);
                         monDataContainer.Save();
                     }
@@ -711,9 +711,9 @@ namespace WelnoTro
                         BuildListViewView(MonTreeView.SelectedNode, /*Refresh*/ false);
                     }
 
-                    //Save snapshot in sva XML
-                    fromContainer.SaveContainerToXml(fromContainer.SvaXmlNode);
-                    toContainer.SaveContainerToXml(toContainer.SvaXmlNode);
+                    //Save snapshot in the .mtv file
+                    fromContainer.SaveContainerToXml(fromContainer.MtvXmlNode);
+                    toContainer.SaveContainerToXml(toContainer.MtvXmlNode);
 
                     monDataContainer.Save();
                 }

@@ -20,18 +20,18 @@ namespace WelnoTro
     /// </summary>
     private void Mon_thread()
     {
-      WelnoTroControl._delTreeNode method1 = new WelnoTroControl._delTreeNode(this.GetSelectedNode);
-      WelnoTroControl._delMon method2 = new WelnoTroControl._delMon(this.GetMonControl);
+      WelnoTroControl._delTreeNode getSelectedNode = new WelnoTroControl._delTreeNode(this.GetSelectedNode);
+      WelnoTroControl._delMon getMonControl = new WelnoTroControl._delMon(this.GetMonControl);
       // The control reference is fetched once on the UI thread and then passed to every read and
       // write helper.
-      WelnoTroControl monControl = (WelnoTroControl) this.Invoke((Delegate) method2);
+      WelnoTroControl monControl = (WelnoTroControl) this.Invoke((Delegate) getMonControl);
       while (!this.AbortingThread)
       {
         try
         {
           // The selected node is re-read on each pass, so a selection change switches which group
           // is polled on the next cycle.
-          TreeNode treeNode = (TreeNode) this.Invoke((Delegate) method1);
+          TreeNode treeNode = (TreeNode) this.Invoke((Delegate) getSelectedNode);
           MtcTag tag = this.CurrentNode == null ? (MtcTag) null : this.CurrentNode.Tag as MtcTag;
           // For a UDP link to an MTE node, the transfer IPs are computed once and UdpTransferIp
           // latches that. Any other mode or node type clears the flag, so the IPs are recomputed
@@ -331,11 +331,11 @@ namespace WelnoTro
     /// </summary>
     private void ReadSnapshots(WelnoTroControl mon, CSnapshotContainer cs)
     {
-      int num1 = cs.Count;
-      if (num1 == 0)
+      int count = cs.Count;
+      if (count == 0)
         return;
-      RtuData[] dataArray = new RtuData[num1];
-      for (int index = 0; index < num1; ++index)
+      RtuData[] dataArray = new RtuData[count];
+      for (int index = 0; index < count; ++index)
       {
         if (dataArray[index] == null)
           dataArray[index] = new RtuData();
@@ -351,7 +351,7 @@ namespace WelnoTro
         MtcTransfer mtcTransfer = mon.transfer;
         if (mtcTransfer != null && mtcTransfer.ReadRtu(dataArray))
         {
-          for (int index = 0; index < num1; ++index)
+          for (int index = 0; index < count; ++index)
           {
             CSnapshotItem csnapshotItem = cs.Item(index);
             RtuData rtuData = dataArray[index];
@@ -370,7 +370,7 @@ namespace WelnoTro
         }
       }
       // On a failed batch, every item in the view is flagged and the init frame is re-sent.
-      for (int index = 0; index < num1; ++index)
+      for (int index = 0; index < count; ++index)
       {
         cs.Item(index).NoError = false;
         this.InitRsStringSent = false;
@@ -655,7 +655,7 @@ namespace WelnoTro
       csnapshotItem.Name = this.GenerateUniqueSnapParamName(sc);
       csnapshotItem.StatusName_true = "True";
       csnapshotItem.StatusName_false = "False";
-      csnapshotItem.Node = Mon_Utils.CreateXmlChild(sc.SvaXmlNode, "SNAPSHOT");
+      csnapshotItem.Node = Mon_Utils.CreateXmlChild(sc.MtvXmlNode, "SNAPSHOT");
       Guid guid = Guid.NewGuid();
       csnapshotItem.Id = (ValueType) guid;
       // A new GUID identifies the item. Its XML child is created before SaveToXml writes into it.
@@ -673,8 +673,8 @@ namespace WelnoTro
     {
       if (this.MonTreeView.SelectedNode.Parent != this.monDataContainer.SnapshotsNode || !this.MonTreeView.Focused)
         return;
-      CSnapshotContainer tag = this.MonTreeView.SelectedNode.Tag as CSnapshotContainer;
-      this.DeleteSnapshotContainer(tag);
+      CSnapshotContainer container = this.MonTreeView.SelectedNode.Tag as CSnapshotContainer;
+      this.DeleteSnapshotContainer(container);
       this.BuildTreeViewSnapshotsStruct();
       if (this.MonTreeView.SelectedNode == null)
         return;
@@ -707,21 +707,21 @@ namespace WelnoTro
       CSnapshotItem[] csnapshotItemArray = new CSnapshotItem[this.RightListView.SelectedItems.Count];
       for (int index = 0; index < this.RightListView.SelectedItems.Count; ++index)
         csnapshotItemArray[index] = this.RightListView.SelectedItems[index].Tag as CSnapshotItem;
-      CSnapshotContainer tag = this.MonTreeView.SelectedNode.Tag as CSnapshotContainer;
+      CSnapshotContainer container = this.MonTreeView.SelectedNode.Tag as CSnapshotContainer;
       for (int index1 = 0; index1 < csnapshotItemArray.Length; ++index1)
       {
-        for (int index2 = 0; index2 < tag.Count; ++index2)
+        for (int index2 = 0; index2 < container.Count; ++index2)
         {
-          if (tag.Item(index2) == csnapshotItemArray[index1])
+          if (container.Item(index2) == csnapshotItemArray[index1])
           {
-            tag.Remove(index2);
+            container.Remove(index2);
             break;
           }
         }
       }
       // The container's XML is rewritten as a whole after the removals, then the document is
       // saved.
-      tag.SaveContainerToXml(tag.SvaXmlNode);
+      container.SaveContainerToXml(container.MtvXmlNode);
       this.monDataContainer.Save();
       this.BuildListViewView(this.MonTreeView.SelectedNode, false);
     }
@@ -820,7 +820,7 @@ namespace WelnoTro
     /// </summary>
     private TreeNode BuildTreeViewSnapshotsStruct()
     {
-      TreeNode treeNode1 = (TreeNode) null;
+      TreeNode lastNode = (TreeNode) null;
       if (this.CurrentNode != null && this.CurrentNode.Tag is MtcTag && (this.CurrentNode.Tag as MtcTag).type == MtcType.MTE)
       {
         MonContainer dataContainer = this.monDataContainer;
@@ -831,15 +831,15 @@ namespace WelnoTro
           for (int index = 0; index < this.monDataContainer.UserSnapshots.Count; ++index)
           {
             CSnapshotContainer userSnapshot = this.monDataContainer.UserSnapshots[index];
-            TreeNode treeNode2 = this.monDataContainer.SnapshotsNode.Nodes.Add(userSnapshot.Name);
-            treeNode2.Tag = (object) this.monDataContainer.UserSnapshots[index];
-            treeNode1 = treeNode2;
+            TreeNode viewNode = this.monDataContainer.SnapshotsNode.Nodes.Add(userSnapshot.Name);
+            viewNode.Tag = (object) this.monDataContainer.UserSnapshots[index];
+            lastNode = viewNode;
           }
           this.monDataContainer.SnapshotsNode.ExpandAll();
           this.monDataContainer.SnapshotsNode.TreeView.EndUpdate();
         }
       }
-      return treeNode1;
+      return lastNode;
     }
 
     /// <summary>
@@ -856,8 +856,8 @@ namespace WelnoTro
 
     private void DeleteSnapshotContainer(CSnapshotContainer Container)
     {
-      XmlNode svaXmlNode = Container.SvaXmlNode;
-      svaXmlNode.ParentNode.RemoveChild(svaXmlNode);
+      XmlNode mtvXmlNode = Container.MtvXmlNode;
+      mtvXmlNode.ParentNode.RemoveChild(mtvXmlNode);
       this.monDataContainer.UserSnapshots.Remove(Container);
       this.monDataContainer.Save();
     }

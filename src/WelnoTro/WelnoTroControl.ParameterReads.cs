@@ -172,7 +172,7 @@ namespace WelnoTro
             }
         }
 
-        private void SetToolbatButtonsState()
+        private void SetToolbarButtonsState()
         {
 			// Parameter and collection buttons need a snapshot container that holds fewer than 100
 			// items.

@@ -125,9 +125,9 @@ namespace WelnoTro
                                 // attribute, so it has the same form as each suffix that the
                                 // fallback loop shortens.
                                 string checkVersion = "." + PrjTag.PrjTag.Attributes["ver"].Value;
-                                string checkTemplationPath = Path.Combine(TemplateDir, PrjTag.PrjTag.Attributes["type"].Value + checkVersion + ".mtv");
+                                string checkTemplatePath = Path.Combine(TemplateDir, PrjTag.PrjTag.Attributes["type"].Value + checkVersion + ".mtv");
 
-                                if (!File.Exists(checkTemplationPath))
+                                if (!File.Exists(checkTemplatePath))
                                 {
                                     bool templateFound = false;
                                     // Drop the last dot-separated part each pass and try again.
@@ -137,8 +137,8 @@ namespace WelnoTro
                                     while (checkVersion.Contains("."))
                                     {
                                         checkVersion = checkVersion.Remove(checkVersion.LastIndexOf("."));
-                                        checkTemplationPath = Path.Combine(TemplateDir, PrjTag.PrjTag.Attributes["type"].Value + checkVersion + ".mtv");
-                                        if (File.Exists(checkTemplationPath))
+                                        checkTemplatePath = Path.Combine(TemplateDir, PrjTag.PrjTag.Attributes["type"].Value + checkVersion + ".mtv");
+                                        if (File.Exists(checkTemplatePath))
                                         {
                                             templateFound = true;
                                             break;
@@ -192,7 +192,7 @@ namespace WelnoTro
             return PINNODETYPE.NONE;
         }
 
-        private CMTcPinXmlNodeItem SearchForPinXmlNodeItem2(PINNODETYPE ConfigPinType, PINNODETYPE PinType, Int32 Index)
+        private CMTcPinXmlNodeItem SearchForPinXmlNodeItem(PINNODETYPE ConfigPinType, PINNODETYPE PinType, Int32 Index)
         {
             int i;
 

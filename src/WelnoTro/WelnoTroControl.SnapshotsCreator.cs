@@ -12,7 +12,7 @@ namespace WelnoTro
         /// Sprawdza adres parametru wpisany w edytorze: "123#D" lub "123" dziesietnie, "7B#H"
         /// szesnastkowo. Wynik: adres (int) i znacznik hex (bool); false dla innego tekstu.
         /// </summary>
-        private Boolean ValidSnapshotAddresss(String text, ref ValueType address, ref ValueType hex)
+        private Boolean ValidSnapshotAddress(String text, ref ValueType address, ref ValueType hex)
         {
             string s = text.Trim().ToLower();
             bool isHex = s.EndsWith("#h");
@@ -130,7 +130,7 @@ namespace WelnoTro
                     item.MaskString = item.MaskString;
                     item.Address = address;
                     address += (uint)CSnapshotItem.GetTypeByteLen(itemType);
-                    item.Node = Mon_Utils.CreateXmlChild(container.SvaXmlNode, "SNAPSHOT");
+                    item.Node = Mon_Utils.CreateXmlChild(container.MtvXmlNode, "SNAPSHOT");
                     item.Id = Guid.NewGuid();
                     item.SaveToXml(null);
                     item.NoError = false;

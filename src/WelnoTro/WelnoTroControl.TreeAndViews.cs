@@ -268,10 +268,10 @@ namespace WelnoTro
                 }
 
                 //pobierz item z xml'a
-                CMTcPinXmlNodeItem xmltem = SearchForPinXmlNodeItem(pout.Name);
-                if (xmltem != null)
+                CMTcPinXmlNodeItem xmlItem = SearchForPinXmlNodeItem(pout.Name);
+                if (xmlItem != null)
                 {
-                    XmlNode inode = Mon_Utils.GetXmlNodeByNameStart(xmltem.Node, "PIN_MODE");
+                    XmlNode inode = Mon_Utils.GetXmlNodeByNameStart(xmlItem.Node, "PIN_MODE");
                     if (inode != null)
                     {
 						for (int k0 = 0; k0 < inode.Attributes.Count; )
@@ -414,10 +414,10 @@ namespace WelnoTro
                 }
 
                 //pobierz item z xml'a
-                CMTcPinXmlNodeItem xmltem = SearchForPinXmlNodeItem(pout.Name);
-                if (xmltem != null)
+                CMTcPinXmlNodeItem xmlItem = SearchForPinXmlNodeItem(pout.Name);
+                if (xmlItem != null)
                 {
-                    XmlNode inode = Mon_Utils.GetXmlNodeByNameStart(xmltem.Node, "PIN_MODE");
+                    XmlNode inode = Mon_Utils.GetXmlNodeByNameStart(xmlItem.Node, "PIN_MODE");
                     if (inode != null)
                     {
 						for (Int32 k0 = 0; k0 < inode.Attributes.Count; ++k0)
@@ -460,12 +460,12 @@ namespace WelnoTro
 
                 // The Stan column exists only when at least one snapshot is a bit (BOOL). The
                 // status texts describe a zero or non-zero state, which applies only to bits.
-                bool bHasFault = false;
+                bool StatusVisible = false;
                 for (int f = 0; f < snapshots.Count; ++f)
                 {
                     if (snapshots[f].Type == Snapshot_type.SNTYPE_BOOL)
                     {
-                        bHasFault = true;
+                        StatusVisible = true;
                         break;
                     }
                 }
@@ -479,7 +479,7 @@ namespace WelnoTro
                     RightListView.Columns.Add(AppTxt("txtMon.Maska"), GetColWidth("MonSnp4", 100), HorizontalAlignment.Right);
                     RightListView.Columns.Add(AppTxt("txtMon.Reprezentacja"), GetColWidth("MonSnp5", 100), HorizontalAlignment.Left);
                     RightListView.Columns.Add(AppTxt("txtMon.Value"), GetColWidth("MonSnp6", 100), HorizontalAlignment.Left);
-                    if (bHasFault)
+                    if (StatusVisible)
                     {
                         RightListView.Columns.Add(AppTxt("txtMon.Stan"), GetColWidth("MonSnp7", 100), HorizontalAlignment.Left);
                     }
@@ -487,7 +487,7 @@ namespace WelnoTro
                 }
                 else if (RightListView.Columns.Count == 7)
                 {
-                    if (bHasFault)
+                    if (StatusVisible)
                     {
                         RightListView.Columns.Add(AppTxt("txtMon.Stan"));
                     }
@@ -495,7 +495,7 @@ namespace WelnoTro
 
                 // If no bit snapshot remains, drop the eighth column (index 7, Stan) so the header
                 // matches the rows.
-                if (!bHasFault)
+                if (!StatusVisible)
                 {
                     if (RightListView.Columns.Count == 8)
                     {
@@ -555,7 +555,7 @@ namespace WelnoTro
                                 }
                                     subItem = item.SubItems.Add(snpText);
                                 subItem.Tag = snp;
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     // Status texts apply only to snapshots in spaces 1 and 2.
                                     // Other spaces get an empty Stan cell.
@@ -606,7 +606,7 @@ namespace WelnoTro
                             item.BackColor = snp.CanEdit ? Color.White : Color.LightGray;
                             item.Text = snp.Name;
                             // A row built before the status column was added has no cell for it.
-                            if (bHasFault && item.SubItems.Count < 8)
+                            if (StatusVisible && item.SubItems.Count < 8)
                                 item.SubItems.Add("").Tag = snp;
 
                             col = 1;
@@ -644,7 +644,7 @@ namespace WelnoTro
                                 }
                                 col = 6;
                                 item.SubItems[6].Text = snpText;
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
@@ -671,7 +671,7 @@ namespace WelnoTro
                             {
                                 col = 6;
                                 item.SubItems[6].Text = "??";
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
@@ -715,13 +715,13 @@ namespace WelnoTro
 
                 // Same rule as for user snapshots: the Stan column appears only when a built-in
                 // snapshot is of bit type.
-                bool bHasFault = false;
+                bool StatusVisible = false;
 
                 for (int f = 0; f < monDataContainer.BuildInSnapshots.Count; ++f)
                 {
                     if (monDataContainer.BuildInSnapshots[f].Type == Snapshot_type.SNTYPE_BOOL)
                     {
-                        bHasFault = true;
+                        StatusVisible = true;
                         break;
                     }
                 }
@@ -733,7 +733,7 @@ namespace WelnoTro
 
                     RightListView.Columns.Add(AppTxt("txtMon.Value"), GetColWidth("MonSnp6", 100), HorizontalAlignment.Left);
 
-                    if (bHasFault)
+                    if (StatusVisible)
                     {
                         RightListView.Columns.Add(AppTxt("txtMon.Stan"), GetColWidth("MonSnp7", 100), HorizontalAlignment.Left);
                     }
@@ -741,7 +741,7 @@ namespace WelnoTro
                 }
                 else if (RightListView.Columns.Count == 2)
                 {
-                    if (bHasFault)
+                    if (StatusVisible)
                     {
                         RightListView.Columns.Add(AppTxt("txtMon.Stan"));
                     }
@@ -749,7 +749,7 @@ namespace WelnoTro
 
                 // With no bit snapshots left, remove the third column (Stan) so the header matches
                 // the rows.
-                if (!bHasFault)
+                if (!StatusVisible)
                 {
                     if (RightListView.Columns.Count == 3)
                     {
@@ -780,7 +780,7 @@ namespace WelnoTro
                                 subItem.Tag = snp;
                                 // The status texts are filled only for spaces 1 and 2. Any other
                                 // space leaves the cell empty.
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
@@ -827,7 +827,7 @@ namespace WelnoTro
 
                             item.Text = AppTxt("txtMon." + snp.Name);
                             // A row built before the status column was added has no cell for it.
-                            if (bHasFault && item.SubItems.Count < 3)
+                            if (StatusVisible && item.SubItems.Count < 3)
                                 item.SubItems.Add("").Tag = snp;
 
                             // A pending write is shown as "current->new", and otherwise only the
@@ -841,7 +841,7 @@ namespace WelnoTro
                                 }
                                 col = 1;
                                 item.SubItems[1].Text = snpText;
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
@@ -868,7 +868,7 @@ namespace WelnoTro
                             {
                                 col = 1;
                                 item.SubItems[1].Text = "??";
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
@@ -910,13 +910,13 @@ namespace WelnoTro
                 ListViewItem.ListViewSubItem subItem;
 
                 // The Stan column is added only when a flow snapshot is of bit type.
-                bool bHasFault = false;
+                bool StatusVisible = false;
 
                 for (int f = 0; f < monDataContainer.FlowSnapshots.Count; ++f)
                 {
                     if (monDataContainer.FlowSnapshots[f].Type == Snapshot_type.SNTYPE_BOOL)
                     {
-                        bHasFault = true;
+                        StatusVisible = true;
                         break;
                     }
                 }
@@ -928,7 +928,7 @@ namespace WelnoTro
 
                     RightListView.Columns.Add(AppTxt("txtMon.Value"), GetColWidth("MonSnp6", 100), HorizontalAlignment.Left);
 
-                    if (bHasFault)
+                    if (StatusVisible)
                     {
                         RightListView.Columns.Add(AppTxt("txtMon.Stan"), GetColWidth("MonSnp7", 100), HorizontalAlignment.Left);
                     }
@@ -936,14 +936,14 @@ namespace WelnoTro
                 }
                 else if (RightListView.Columns.Count == 2)
                 {
-                    if (bHasFault)
+                    if (StatusVisible)
                     {
                         RightListView.Columns.Add(AppTxt("txtMon.Stan"));
                     }
                 }
 
                 // With no bit snapshots, drop the third column so the header matches the rows.
-                if (!bHasFault)
+                if (!StatusVisible)
                 {
                     if (RightListView.Columns.Count == 3)
                     {
@@ -971,7 +971,7 @@ namespace WelnoTro
                                 }
                                 subItem = item.SubItems.Add(snpText);
                                 subItem.Tag = snp;
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
@@ -1016,7 +1016,7 @@ namespace WelnoTro
 
                             item.Text = AppTxt("txtMon." + snp.Name);
                             // A row built before the status column was added has no cell for it.
-                            if (bHasFault && item.SubItems.Count < 3)
+                            if (StatusVisible && item.SubItems.Count < 3)
                                 item.SubItems.Add("").Tag = snp;
                             if (snp.NoError)
                             {
@@ -1027,7 +1027,7 @@ namespace WelnoTro
                                 }
                                 col = 1;
                                 item.SubItems[1].Text = snpText;
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
@@ -1054,7 +1054,7 @@ namespace WelnoTro
                             {
                                 col = 1;
                                 item.SubItems[1].Text = "??";
-                                if (bHasFault)
+                                if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {

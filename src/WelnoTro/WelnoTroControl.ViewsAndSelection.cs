@@ -837,7 +837,7 @@ namespace WelnoTro
         private void MonTreeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
             ContextMenu_Opening(ContextMenu,new CancelEventArgs());
-            SetToolbatButtonsState();
+            SetToolbarButtonsState();
 	
             if (MonTreeView.SelectedNode != null && MonTreeView.SelectedNode == monDataContainer.BinaryInputsNode)
                 MonContainer.SelectedTreeNode = SelectedNode.BinaryInputsNode;
@@ -910,7 +910,7 @@ namespace WelnoTro
                 RightListView.Items.Clear();
                 RightListView.Columns.Clear();
             }
-            SetToolbatButtonsState();
+            SetToolbarButtonsState();
         }
 
         private void RightListView_DrawItem(object sender, DrawListViewItemEventArgs e)

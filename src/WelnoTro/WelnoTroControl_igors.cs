@@ -809,9 +809,9 @@ namespace WelnoTro
 		{
 			// The validator fills these boxes with the parsed address (an int) and the hex flag (a
 			// bool).
-			ValueType obj1 = 0;
-			ValueType obj2 = false;
-			if (ValidSnapshotAddresss(textBoxEditAdress.Text, ref obj1, ref obj2))
+			ValueType address = 0;
+			ValueType hex = false;
+			if (ValidSnapshotAddress(textBoxEditAdress.Text, ref address, ref hex))
 			{
 				ListViewItem item = EditedItem as ListViewItem;
 				if (item != null)
@@ -819,8 +819,8 @@ namespace WelnoTro
 					CSnapshotItem snap = item.Tag as CSnapshotItem;
 					// The boxed value must be unboxed as int before conversion to uint, because
 					// unboxing requires the exact boxed type.
-					snap.Address = (uint)(int)obj1;
-					snap.HexAddress = (bool)obj2;
+					snap.Address = (uint)(int)address;
+					snap.HexAddress = (bool)hex;
 
 					XmlNode NodeAdd;
 					NodeAdd = Mon_Utils.GetXmlNodeByName(snap.Node, "Address");

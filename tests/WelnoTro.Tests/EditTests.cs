@@ -426,7 +426,7 @@ namespace WelnoTro.Tests
             using (Host host = new Host())
             {
                 object[] args = { text, (ValueType)0, (ValueType)false };
-                Assert.Equal(valid, Host.Call(host.Monitor, "ValidSnapshotAddresss", args));
+                Assert.Equal(valid, Host.Call(host.Monitor, "ValidSnapshotAddress", args));
                 Assert.Equal(address, args[1]);
                 Assert.Equal(hex, args[2]);
             }
