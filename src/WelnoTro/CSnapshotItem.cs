@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Xml;
-using System.Runtime.InteropServices;
 using MT_um;
 
 namespace WelnoTro
@@ -240,7 +239,6 @@ namespace WelnoTro
         /// <summary>
         /// For Unknown, fm stays zero, so a zero mask counts as full for that type.
         /// </summary>
-        [return: MarshalAs(UnmanagedType.U1)]
         bool _isFullMask(UInt64 value, Snapshot_type type)
         {
             UInt64 fm = 0;
@@ -634,9 +632,7 @@ namespace WelnoTro
         }
         public Boolean HexAddress
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return bHexAddress; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { bHexAddress = value; }
         }
         /// <summary>
@@ -697,7 +693,6 @@ namespace WelnoTro
         }
         public Boolean RequestToWriteValue
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return __request_to_write_value; }
         }
         public view_repr Repr
@@ -707,9 +702,7 @@ namespace WelnoTro
         }
         public Boolean NoError
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return blNoError; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { blNoError = value; }
         }
         public XmlNode Node
@@ -752,7 +745,6 @@ namespace WelnoTro
         /// </summary>
         public Boolean CanEdit
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 int typeLen;
@@ -800,7 +792,6 @@ namespace WelnoTro
         }
         public Boolean IsZero
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return (_value == 0) ? true : false; }
         }
         public Double Multi
@@ -1206,7 +1197,7 @@ namespace WelnoTro
         /// <summary>
         /// Only clears the name; this class holds no unmanaged resources.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool bitIsReal)
+        protected virtual void Dispose(bool bitIsReal)
         {
             if (bitIsReal)
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Runtime.ExceptionServices;
-using System.Runtime.InteropServices;
 using System.Windows.Forms.VisualStyles;
 using MT_um;
 
@@ -186,17 +185,13 @@ namespace WelnoTro
         /// </summary>
         public bool Value
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return bValue; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { bValue = value; }
         }
 
         public bool NewValue
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return bNewValue; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { bNewValueChanged = true; bNewValue = value; }
         }
 
@@ -206,7 +201,6 @@ namespace WelnoTro
         /// </summary>
         public bool ValueChanged
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return bNewValueChanged; }
         }
 
@@ -218,9 +212,7 @@ namespace WelnoTro
        
 		public bool NoError
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return blNoError; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { blNoError = value; }
         }
 
@@ -238,7 +230,7 @@ namespace WelnoTro
 
 		#region IDisposable Member
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -341,9 +333,7 @@ namespace WelnoTro
 
         public bool NoError
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return blNoError; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { blNoError = value; }
         }
 
@@ -361,7 +351,7 @@ namespace WelnoTro
 
         #region IDisposable Member
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -509,9 +499,7 @@ namespace WelnoTro
        
 		public bool NoError
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return blNoError; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { blNoError = value; }
         }
 
@@ -527,9 +515,7 @@ namespace WelnoTro
         /// </summary>
         public bool Signed
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return _signed; }
-            [param: MarshalAs(UnmanagedType.U1)]
             set { _signed = value; }
         }
 
@@ -537,7 +523,7 @@ namespace WelnoTro
         #region IDisposable Member
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Text;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -503,7 +502,6 @@ namespace WelnoTro
     /// example, 3 words at 100 go to 100, 101 and 102. It stops at the first failure, and registers
     /// already written keep their new values.
     /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
     private bool WriteHreg(WelnoTroControl mon, List<ushort> data, uint start_address)
     {
       RtuData data1 = new RtuData();
@@ -568,7 +566,6 @@ namespace WelnoTro
     /// Starts the worker as a background thread, so it does not keep the process alive on exit.
     /// Below-normal priority keeps the UI responsive.
     /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
     private bool StartThread()
     {
       this.MonThread = new Thread(new ThreadStart(this.Mon_thread));
@@ -771,7 +768,7 @@ namespace WelnoTro
     /// input returns 0. For the bytes {0x12, 0x34}: big gives 0x1234, little gives 0x3412, and
     /// swapped reads 16-bit pairs from the end, with each pair taken high byte first.
     /// </summary>
-    private long GetDataFromByteTable(byte[] tab, [MarshalAs(UnmanagedType.U1)] bool valueSigned)
+    private long GetDataFromByteTable(byte[] tab, bool valueSigned)
     {
       long num = 0L;
       int length = tab.Length;

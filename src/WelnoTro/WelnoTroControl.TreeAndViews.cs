@@ -5,7 +5,6 @@ using MT_vc;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -21,7 +20,6 @@ namespace WelnoTro
         /// Wypełnienie drzewa.
         /// </summary>
         /// <returns><c>True</c> jeżeli wszystko powiodło się.</returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         private bool FillTree()
         {
             // The tree is rebuilt from scratch on each call, so all group nodes stored in
@@ -175,7 +173,7 @@ namespace WelnoTro
         }
 
         /// <summary>Wypełnia widok wyjść binarnych</summary>
-        private void FillBinaryOutputsView([MarshalAs(UnmanagedType.U1)] bool RefreshOnly)
+        private void FillBinaryOutputsView(bool RefreshOnly)
         {
             // A refresh reuses rows by index, so it only works when the list already holds exactly
             // one row per binary output. Any other count (for example 0 rows after the view was
@@ -306,7 +304,7 @@ namespace WelnoTro
 
         /// <summary>Wypełnia widok liczników</summary>
         /// <param name="RefreshOnly">Odśwież część elementów</param>
-        private void FillCountersView([MarshalAs(UnmanagedType.U1)] bool RefreshOnly)
+        private void FillCountersView(bool RefreshOnly)
         {
             RightListView.BeginUpdate();
             // A full build recreates the columns and rows. A refresh keeps them and updates text
@@ -445,7 +443,7 @@ namespace WelnoTro
         /// Wypełnia widok snapshotów.
         /// </summary>
         /// <param name="RefreshOnly">Odśwież część elementów.</param>
-        private void FillSnapshotsView([MarshalAs(UnmanagedType.U1)] bool RefreshOnly)
+        private void FillSnapshotsView(bool RefreshOnly)
         {
             RightListView.BeginUpdate();
 
@@ -703,7 +701,7 @@ namespace WelnoTro
         /// Wypełnia widok snapshotów wbudowanych w sterownik.
         /// </summary>
         /// <param name="RefreshOnly">Odśwież część elementów.</param>
-        private void FillBuildinSnapshotsView([MarshalAs(UnmanagedType.U1)] bool RefreshOnly)
+        private void FillBuildinSnapshotsView(bool RefreshOnly)
         {
             RightListView.BeginUpdate();
 
@@ -899,7 +897,7 @@ namespace WelnoTro
         /// Wypełnia widok snapshotów przepływu.
         /// </summary>
         /// <param name="RefreshOnly">Odśwież część elementów.</param>
-        private void FillFlowSnapshotsView([MarshalAs(UnmanagedType.U1)] bool RefreshOnly)
+        private void FillFlowSnapshotsView(bool RefreshOnly)
         {
             RightListView.BeginUpdate();
 
