@@ -265,7 +265,7 @@ namespace WelnoTro
                     break;
                 default: break;
             }
-            return (value == fm) ? true : false;
+            return value == fm;
         }
         UInt64 _fullMask(Snapshot_type type)
         {
@@ -668,7 +668,7 @@ namespace WelnoTro
                     case Snapshot_type.SNTYPE_UINT32:
                     case Snapshot_type.SNTYPE_INT32:
                         #region
-                        if (BitConverter.ToUInt64(_rawValue, 0) > (UInt32)UInt32.MaxValue)
+                        if (BitConverter.ToUInt64(_rawValue, 0) > UInt32.MaxValue)
                         {
                             // UINT32 saturates at 0xFFFFFFFF and INT32 at 0x7FFFFFFF.
                             __new_value = (eType == Snapshot_type.SNTYPE_UINT32) ? (UInt64)0xFFFFFFFF : 0x7FFFFFFF;
@@ -792,7 +792,7 @@ namespace WelnoTro
         }
         public Boolean IsZero
         {
-            get { return (_value == 0) ? true : false; }
+            get { return _value == 0; }
         }
         public Double Multi
         {
@@ -834,9 +834,8 @@ namespace WelnoTro
             {
                 destination.Attributes.Append(destination.OwnerDocument.CreateAttribute("id"));
             }
-            ValueType _id_backup = _id;
             // The doubled braces write literal braces, giving "{value}".
-            destination.Attributes["id"].Value = String.Format("{{{0}}}", _id_backup);
+            destination.Attributes["id"].Value = String.Format("{{{0}}}", _id);
 
 
 

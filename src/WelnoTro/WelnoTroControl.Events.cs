@@ -78,8 +78,7 @@ namespace WelnoTro
             {
                 XmlNode NodeValue;
                 // Index 0 of the combo means automatic refresh and any other index means manual.
-                int isAuto = comboBoxSelectRefreshType.SelectedIndex == 0 ? 1 : 0;
-                monDataContainer.AutoRefresh = (isAuto != 0);
+                monDataContainer.AutoRefresh = comboBoxSelectRefreshType.SelectedIndex == 0;
 
                 comboBoxSelectRefreshType.Visible = false;
                 cm_refresh.Enabled = RefreshButton.Enabled ;
@@ -595,9 +594,7 @@ namespace WelnoTro
                 MonTreeView.SelectedNode != null &&
                 MonTreeView.SelectedNode.Parent == monDataContainer.SnapshotsNode)
             {
-                Point mousePos = new Point(e.X, e.Y);
-                Point cp = mousePos;
-                cp = mousePos;
+                Point cp = new Point(e.X, e.Y);
 
                 // A drag starts only after the pointer leaves the row pressed at mouse down for a
                 // different row, with exactly one row selected. This keeps a plain click from
@@ -729,7 +726,7 @@ namespace WelnoTro
                 cp = MonTreeView.PointToClient(cp);
                 TreeNode dragToNode = MonTreeView.GetNodeAt(cp.X, cp.Y);
 
-                TreeNode dragFromNode = GrayedDraggedTreeNode as TreeNode;
+                TreeNode dragFromNode = GrayedDraggedTreeNode;
                 if (dragFromNode != null && dragFromNode != dragToNode)
                     GrayedDraggedTreeNode.BackColor = Color.White;
                 else
@@ -750,7 +747,7 @@ namespace WelnoTro
                 cp = MonTreeView.PointToClient(cp);
                 TreeNode dragToNode = MonTreeView.GetNodeAt(cp.X, cp.Y);
 
-                TreeNode dragFromNode = GrayedDraggedTreeNode as TreeNode;
+                TreeNode dragFromNode = GrayedDraggedTreeNode;
                 if (dragFromNode != null && dragFromNode != dragToNode)
                     GrayedDraggedTreeNode.BackColor = Color.White;
                 else
@@ -805,9 +802,7 @@ namespace WelnoTro
                 MonTreeView.SelectedNode != null &&
                 MonTreeView.SelectedNode.Parent == monDataContainer.SnapshotsNode)
             {
-                Point mousePos = new Point(e.X, e.Y);
-                Point cp = mousePos;
-                cp = mousePos;
+                Point cp = new Point(e.X, e.Y);
 
                 // A tree drag starts only once the pointer reaches a different node than the one
                 // pressed.

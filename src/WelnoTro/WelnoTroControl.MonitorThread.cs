@@ -23,15 +23,15 @@ namespace WelnoTro
       WelnoTroControl._delMon getMonControl = new WelnoTroControl._delMon(this.GetMonControl);
       // The control reference is fetched once on the UI thread and then passed to every read and
       // write helper.
-      WelnoTroControl monControl = (WelnoTroControl) this.Invoke((Delegate) getMonControl);
+      WelnoTroControl monControl = (WelnoTroControl) this.Invoke(getMonControl);
       while (!this.AbortingThread)
       {
         try
         {
           // The selected node is re-read on each pass, so a selection change switches which group
           // is polled on the next cycle.
-          TreeNode treeNode = (TreeNode) this.Invoke((Delegate) getSelectedNode);
-          MtcTag tag = this.CurrentNode == null ? (MtcTag) null : this.CurrentNode.Tag as MtcTag;
+          TreeNode treeNode = (TreeNode) this.Invoke(getSelectedNode);
+          MtcTag tag = this.CurrentNode == null ? null : this.CurrentNode.Tag as MtcTag;
           // For a UDP link to an MTE node, the transfer IPs are computed once and UdpTransferIp
           // latches that. Any other mode or node type clears the flag, so the IPs are recomputed
           // after returning to UDP.
@@ -49,7 +49,7 @@ namespace WelnoTro
                   // LocalIP is chosen from the target IP stored in the node's XML document. On an
                   // exception the flag stays false, so the computation is retried on the next
                   // pass.
-                  this.transfer.LocalIP = ((RightControl) this).Udp.ComputeIP(MtcTransfer.GetTargetIP(element));
+                  this.transfer.LocalIP = this.Udp.ComputeIP(MtcTransfer.GetTargetIP(element));
                   this.transfer.ComputeIP(element);
                   this.UdpTransferIp = true;
                 }
@@ -61,7 +61,7 @@ namespace WelnoTro
               }
               // A closed UDP socket drops the connection here before any read or write is
               // attempted.
-              if (!((MtcIO) ((RightControl) this).Udp).IsOpen)
+              if (!this.Udp.IsOpen)
               {
                 this.Connected = false;
                 this.Disconnect();
@@ -288,7 +288,7 @@ namespace WelnoTro
         if (dataArray[index] == null)
           dataArray[index] = new RtuData();
         dataArray[index].Addr = (ushort) this.monDataContainer.AnalogInputs[index].Address;
-        dataArray[index].Num = (ushort) 1;
+        dataArray[index].Num = 1;
         dataArray[index].Space = (byte) CSnapshotItem.SnapshotItemSpaces.AnalogInput;
       }
       if (this.ConnMode == ConnState.STATE_UDP || this.ConnMode == ConnState.STATE_TCP || this.ConnMode == ConnState.STATE_COM)
@@ -308,7 +308,7 @@ namespace WelnoTro
               if (analogInput.Signed)
                 analogInput.Value = cmonitorValue.asInt16;
               else
-                analogInput.Value = (uint) cmonitorValue.asUInt16;
+                analogInput.Value = cmonitorValue.asUInt16;
               analogInput.NoError = true;
             }
             else
@@ -338,12 +338,9 @@ namespace WelnoTro
       {
         if (dataArray[index] == null)
           dataArray[index] = new RtuData();
-        CSnapshotItem csnapshotItem1 = cs.Item(index);
-        dataArray[index].Addr = (ushort) csnapshotItem1.Address;
-        CSnapshotItem csnapshotItem2 = cs.Item(index);
-        dataArray[index].Num = (ushort) this.EstimResultLen(csnapshotItem2);
-        CSnapshotItem csnapshotItem3 = cs.Item(index);
-        dataArray[index].Space = (byte) csnapshotItem3.Space;
+        dataArray[index].Addr = (ushort) cs.Item(index).Address;
+        dataArray[index].Num = (ushort) this.EstimResultLen(cs.Item(index));
+        dataArray[index].Space = (byte) cs.Item(index).Space;
       }
       if (this.ConnMode == ConnState.STATE_UDP || this.ConnMode == ConnState.STATE_TCP || this.ConnMode == ConnState.STATE_COM)
       {
@@ -382,10 +379,10 @@ namespace WelnoTro
     /// </summary>
     private void ReadSnapshotsEx(WelnoTroControl mon, CSnapshotContainer cs)
     {
-      CSnapshotItem[] countersArray = (CSnapshotItem[]) null;
-      CSnapshotItem[] binaryOutputsArray = (CSnapshotItem[]) null;
-      CSnapshotItem[] analogInputsArray = (CSnapshotItem[]) null;
-      CSnapshotItem[] binaryInputsArray = (CSnapshotItem[]) null;
+      CSnapshotItem[] countersArray = null;
+      CSnapshotItem[] binaryOutputsArray = null;
+      CSnapshotItem[] analogInputsArray = null;
+      CSnapshotItem[] binaryInputsArray = null;
       if (cs.Count == 0)
         return;
       this.GetBinaryInputParameterArray(cs, ref binaryInputsArray);
@@ -417,7 +414,7 @@ namespace WelnoTro
             byte[] bytes = BitConverter.GetBytes(cs.Item(index).NewValue);
             // Little: the value's own bytes in reverse, so that its words are taken as for big.
             if (this.monDataContainer.Endian == EndianType.Little)
-              Array.Reverse((Array) bytes, 0, 2 * CSnapshotItem.GetTypeByteLen(cs.Item(index).Type));
+              Array.Reverse(bytes, 0, 2 * CSnapshotItem.GetTypeByteLen(cs.Item(index).Type));
             if (cs.Item(index).Type == Snapshot_type.SNTYPE_BOOL)
               data.Add(BitConverter.ToUInt16(bytes, 0));
             else if (cs.Item(index).Type == Snapshot_type.SNTYPE_UINT16 || cs.Item(index).Type == Snapshot_type.SNTYPE_INT16)
@@ -460,21 +457,19 @@ namespace WelnoTro
                 }
               }
             }
-            CSnapshotItem csnapshotItem = cs.Item(index);
             // The write is confirmed only when every word was written. Otherwise
             // RequestToWriteValue stays set and the write is attempted again on the next pass.
-            if (this.WriteHreg(mon, data, csnapshotItem.Address))
+            if (this.WriteHreg(mon, data, cs.Item(index).Address))
               cs.Item(index).ConfirmNewValueWrite();
           }
           else
           {
             RtuData data = new RtuData();
-            CSnapshotItem csnapshotItem = cs.Item(index);
-            data.Addr = (ushort) csnapshotItem.Address;
+            data.Addr = (ushort) cs.Item(index).Address;
             // A coil is switched with 0xFF00 (65280) for on and 0 for off. Any nonzero NewValue
             // counts as on.
             data.Num = (ushort) (cs.Item(index).NewValue == 0UL ? 0 : 65280);
-            data.Space = (byte) 5;
+            data.Space = 5;
             bool written = false;
             if (this.ConnMode == ConnState.STATE_UDP || this.ConnMode == ConnState.STATE_TCP || this.ConnMode == ConnState.STATE_COM)
             {
@@ -509,7 +504,7 @@ namespace WelnoTro
       {
         data1.Addr = (ushort) ((uint) index + start_address);
         data1.Num = data[index];
-        data1.Space = (byte) 6;
+        data1.Space = 6;
         if (this.ConnMode != ConnState.STATE_UDP && this.ConnMode != ConnState.STATE_TCP && this.ConnMode != ConnState.STATE_COM)
           return false;
         MtcTransfer mtcTransfer = mon.transfer;
@@ -536,7 +531,7 @@ namespace WelnoTro
           RtuData data = new RtuData();
           data.Addr = (ushort) list[index].Address;
           data.Num = (ushort) (!list[index].NewValue ? 0 : 65280);
-          data.Space = (byte) 5;
+          data.Space = 5;
           bool written = false;
           if (this.ConnMode == ConnState.STATE_UDP || this.ConnMode == ConnState.STATE_TCP || this.ConnMode == ConnState.STATE_COM)
           {
@@ -589,7 +584,7 @@ namespace WelnoTro
     {
       if (this.MonTreeView.SelectedNode.Parent != this.monDataContainer.SnapshotsNode)
         return;
-      this.AddNewBlankSnapshot(this.MonTreeView.SelectedNode.Tag as CSnapshotContainer, (CSnapshotItem) null);
+      this.AddNewBlankSnapshot(this.MonTreeView.SelectedNode.Tag as CSnapshotContainer, null);
     }
 
     private void RefreshButtonClicked()
@@ -653,10 +648,9 @@ namespace WelnoTro
       csnapshotItem.StatusName_true = "True";
       csnapshotItem.StatusName_false = "False";
       csnapshotItem.Node = Mon_Utils.CreateXmlChild(sc.MtvXmlNode, "SNAPSHOT");
-      Guid guid = Guid.NewGuid();
-      csnapshotItem.Id = (ValueType) guid;
+      csnapshotItem.Id = Guid.NewGuid();
       // A new GUID identifies the item. Its XML child is created before SaveToXml writes into it.
-      csnapshotItem.SaveToXml((XmlNode) null);
+      csnapshotItem.SaveToXml(null);
       csnapshotItem.NoError = false;
       this.monDataContainer.Save();
       this.BuildListViewView(this.MonTreeView.SelectedNode, false);
@@ -670,8 +664,7 @@ namespace WelnoTro
     {
       if (this.MonTreeView.SelectedNode.Parent != this.monDataContainer.SnapshotsNode || !this.MonTreeView.Focused)
         return;
-      CSnapshotContainer container = this.MonTreeView.SelectedNode.Tag as CSnapshotContainer;
-      this.DeleteSnapshotContainer(container);
+      this.DeleteSnapshotContainer(this.MonTreeView.SelectedNode.Tag as CSnapshotContainer);
       this.BuildTreeViewSnapshotsStruct();
       if (this.MonTreeView.SelectedNode == null)
         return;
@@ -680,18 +673,11 @@ namespace WelnoTro
 
     private void SetDeleteButtonStatus()
     {
-      byte num;
       if (this.DeleteSnapshotButton != null)
-      {
-        num = this.MonTreeView.SelectedNode != null && this.MonTreeView.SelectedNode.Parent == this.monDataContainer.SnapshotsNode && this.MonTreeView.Focused ? (byte) 1 : (byte) 0;
-        this.DeleteSnapshotButton.Enabled = (int) num != 0;
-      }
+        this.DeleteSnapshotButton.Enabled = this.MonTreeView.SelectedNode != null && this.MonTreeView.SelectedNode.Parent == this.monDataContainer.SnapshotsNode && this.MonTreeView.Focused;
       this.cm_del_snapshot.Enabled = this.DeleteSnapshotButton.Enabled;
       if (this.DeleteParamButton != null)
-      {
-        num = this.MonTreeView.SelectedNode == null || this.MonTreeView.SelectedNode.Parent != this.monDataContainer.SnapshotsNode || this.RightListView.SelectedItems.Count <= 0 ? (byte) 0 : (byte) 1;
-        this.DeleteParamButton.Enabled = (int) num != 0;
-      }
+        this.DeleteParamButton.Enabled = this.MonTreeView.SelectedNode != null && this.MonTreeView.SelectedNode.Parent == this.monDataContainer.SnapshotsNode && this.RightListView.SelectedItems.Count > 0;
       this.cm_del_param.Enabled = this.DeleteParamButton.Enabled;
     }
 
@@ -731,16 +717,16 @@ namespace WelnoTro
       this.comboBoxSnapshotType.Items.Clear();
       if (s.Space == (int) CSnapshotItem.SnapshotItemSpaces.AnalogInput || s.Space == (int) CSnapshotItem.SnapshotItemSpaces.Counter)
       {
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT16));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_INT16));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_FLOAT));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT32));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT64));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_DOUBLE));
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_INT32));
+        this.comboBoxSnapshotType.Items.Add(Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT16));
+        this.comboBoxSnapshotType.Items.Add(Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_INT16));
+        this.comboBoxSnapshotType.Items.Add(Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_FLOAT));
+        this.comboBoxSnapshotType.Items.Add(Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT32));
+        this.comboBoxSnapshotType.Items.Add(Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_UINT64));
+        this.comboBoxSnapshotType.Items.Add(Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_DOUBLE));
+        this.comboBoxSnapshotType.Items.Add(Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_INT32));
       }
       else
-        this.comboBoxSnapshotType.Items.Add((object) Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_BOOL));
+        this.comboBoxSnapshotType.Items.Add(Mon_Utils.SnapshotTypeToString(Snapshot_type.SNTYPE_BOOL));
     }
 
     /// <summary>
@@ -772,7 +758,7 @@ namespace WelnoTro
     {
       long num = 0L;
       int length = tab.Length;
-      if ((uint) length > 8U)
+      if (length > 8)
         return 0L;
       switch (this.monDataContainer.Endian)
       {
@@ -817,19 +803,18 @@ namespace WelnoTro
     /// </summary>
     private TreeNode BuildTreeViewSnapshotsStruct()
     {
-      TreeNode lastNode = (TreeNode) null;
+      TreeNode lastNode = null;
       if (this.CurrentNode != null && this.CurrentNode.Tag is MtcTag && (this.CurrentNode.Tag as MtcTag).type == MtcType.MTE)
       {
-        MonContainer dataContainer = this.monDataContainer;
-        if (dataContainer != null && dataContainer.SnapshotsNode != null)
+        if (this.monDataContainer != null && this.monDataContainer.SnapshotsNode != null)
         {
-          dataContainer.SnapshotsNode.TreeView.BeginUpdate();
+          this.monDataContainer.SnapshotsNode.TreeView.BeginUpdate();
           this.monDataContainer.SnapshotsNode.Nodes.Clear();
           for (int index = 0; index < this.monDataContainer.UserSnapshots.Count; ++index)
           {
             CSnapshotContainer userSnapshot = this.monDataContainer.UserSnapshots[index];
             TreeNode viewNode = this.monDataContainer.SnapshotsNode.Nodes.Add(userSnapshot.Name);
-            viewNode.Tag = (object) this.monDataContainer.UserSnapshots[index];
+            viewNode.Tag = this.monDataContainer.UserSnapshots[index];
             lastNode = viewNode;
           }
           this.monDataContainer.SnapshotsNode.ExpandAll();

@@ -146,11 +146,10 @@ namespace WelnoTro
             {
 				// Create snapshots
 				CSnapshotContainer cs = (CSnapshotContainer)(MonTreeView.SelectedNode.Tag);
-				int MaxActParamCount = MaxSnapshotParams;
 				// The creator opens only while the container is below MaxSnapshotParams.
-				if(cs.Count < MaxActParamCount)
+				if(cs.Count < MaxSnapshotParams)
 				{
-					SnapshotsCreatorWnd wnd = new SnapshotsCreatorWnd(cs, MaxActParamCount);
+					SnapshotsCreatorWnd wnd = new SnapshotsCreatorWnd(cs, MaxSnapshotParams);
 					wnd.ShowDialog();
 				}
             }
@@ -197,7 +196,7 @@ namespace WelnoTro
 		{
 			for(int crr1=0; crr1<monDataContainer.UserSnapshots.Count; crr1++)
 			{
-				CSnapshotContainer cs = (CSnapshotContainer)(monDataContainer.UserSnapshots[crr1]);
+				CSnapshotContainer cs = monDataContainer.UserSnapshots[crr1];
 				if(cs is CSnapshotContainer)
 				{
 					for(int crr2=0; crr2<cs.Count; crr2++)
@@ -248,7 +247,7 @@ namespace WelnoTro
 		{
 			for(int crr=0; crr<monDataContainer.UserSnapshots.Count; crr++)
 			{
-				CSnapshotContainer cs = (CSnapshotContainer)(monDataContainer.UserSnapshots[crr]);
+				CSnapshotContainer cs = monDataContainer.UserSnapshots[crr];
 				if(cs is CSnapshotContainer)
 				{
 					if(cs.Exists(ParamName))
@@ -608,7 +607,7 @@ namespace WelnoTro
 				// Bits are packed 8 per byte, and a partial last byte counts as one more. Example:
 				// 8 points give 1 byte, 9 points give 2.
 				Tail = ((Acount % 8)!=0) ? 1 : 0;
-                Int32 ByteCount = (Int32)((((UInt32)Acount >> 3) + Tail));
+                Int32 ByteCount = (Acount >> 3) + Tail;
 				try
 				{
 					// The reply is used only if its byte count (Ans1) and space (Ans0) match the
@@ -667,7 +666,7 @@ namespace WelnoTro
 				Acount = (UInt16)(1 - list[start].Address + list[end].Address);
 				rtudata.Num = Acount;
 				Tail = ((Acount % 8)!=0) ? 1 : 0;
-                Int32 ByteCount = (Int32)((((UInt32)Acount >> 3) + Tail));
+                Int32 ByteCount = (Acount >> 3) + Tail;
 
 				try
 				{
@@ -827,7 +826,7 @@ namespace WelnoTro
         Boolean GetBitStateByNo(byte[] tab, UInt32 no)
 		{
 			// Bits go LSB-first within each byte. Example: bit 10 is bit 2 of byte 1.
-			return ((tab[no >> 3] & (1 << (int)(no & 7))) > 0) ? true : false;
+			return (tab[no >> 3] & (1 << (int)(no & 7))) > 0;
 		}
 
 		Int64 GetNumericValueByNo(byte[] tab, UInt32 no, UInt32 bytesperval, UInt32 vallen, Boolean valueIsSigned)
@@ -853,7 +852,7 @@ namespace WelnoTro
 		{
 			// trying to get data block size of INPUT_REGISTERS
 			RtuData rtuDataInputReg = new RtuData();
-            rtuDataInputReg.Addr = (UInt16)0x00;
+            rtuDataInputReg.Addr = 0x00;
 			rtuDataInputReg.Space = (byte)CSnapshotItem.SnapshotItemSpaces.AnalogInput;
 			rtuDataInputReg.Num = 0x0001;
 
@@ -864,7 +863,7 @@ namespace WelnoTro
 
 			// trying to get data block size of HOLD_REGISTERS_RW
 			RtuData rtuDataHoldReg = new RtuData();
-            rtuDataHoldReg.Addr = (UInt16)0x00;
+            rtuDataHoldReg.Addr = 0x00;
 			rtuDataHoldReg.Space = (byte)CSnapshotItem.SnapshotItemSpaces.Counter;
 			rtuDataHoldReg.Num = 0x0001;
 
@@ -1022,7 +1021,7 @@ namespace WelnoTro
 				// to zero, so the higher digits add nothing.
 				for (int currc = vval.Length - 1; currc>=0; currc--)
 				{
-					if (vval[currc]=='1' ) res += (UInt64)currj;
+					if (vval[currc]=='1' ) res += currj;
 					currj = currj * 2;
 				}
 				return res;

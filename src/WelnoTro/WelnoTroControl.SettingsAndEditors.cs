@@ -269,7 +269,7 @@ namespace WelnoTro
             {
                 // The parsed value is not used. Parsing only checks the text, so invalid input
                 // throws before the mask is stored or saved.
-                ulong maskValue = _parseUserValue(uiMaskComboBox.Text);
+                _parseUserValue(uiMaskComboBox.Text);
 
                 SnapshotItem.MaskString = uiMaskComboBox.Text;
                 Mon_Utils.SaveMaskToXml(SnapshotItem.Node, uiMaskComboBox.Text);
@@ -310,7 +310,6 @@ namespace WelnoTro
             try
             {
                 CSnapshotItem SnapshotItem = uiSnapshotNewValueTextEdit.Tag as CSnapshotItem;
-                Int64 snapshotNewValue = 0;
 
                 if (SnapshotItem.Type == Snapshot_type.SNTYPE_FLOAT)
                 {
@@ -322,16 +321,14 @@ namespace WelnoTro
                         // Store the raw IEEE 754 bits of the float, not its numeric value, in the
                         // low 32 bits only, so a negative float such as -1.0f leaves the upper
                         // bits clear.
-                        ulong longValue = (ulong)BitConverter.ToUInt32(BitConverter.GetBytes(floatValue), 0);
-                        SnapshotItem.NewValue = longValue;
+                        SnapshotItem.NewValue = BitConverter.ToUInt32(BitConverter.GetBytes(floatValue), 0);
                     }
                 }
                 else
                 {
                     // Parse errors from _parseUserValue are logged by the catch. The edit box is
                     // hidden anyway, and the old value stays.
-                    snapshotNewValue = (Int64)_parseUserValue(uiSnapshotNewValueTextEdit.Text);
-                    SnapshotItem.NewValue = (UInt64)snapshotNewValue;
+                    SnapshotItem.NewValue = _parseUserValue(uiSnapshotNewValueTextEdit.Text);
                 }
 
                 RefreshViewRequest = true;

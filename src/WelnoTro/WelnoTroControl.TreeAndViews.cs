@@ -49,11 +49,10 @@ namespace WelnoTro
                 this.monDataContainer.FlowSnapshotsNode = node.Nodes.Add(AppTxt("txtMon.FlowSnapshotsNode"));
                 this.monDataContainer.RFIDSnapshotsNode = node.Nodes.Add(AppTxt("txtMon.RfidSnapshotsNode"));
                 
-                MonContainer container = this.monDataContainer;
                 // Template and user data are cleared before re-reading, so the snapshot lists
                 // don't gain duplicates across rebuilds.
-                container.ClearTemplateData();
-                container.ClearUserData();
+                this.monDataContainer.ClearTemplateData();
+                this.monDataContainer.ClearUserData();
                 // Snapshots and templates must be read before counts are checked below, because
                 // the removal of empty groups depends on them.
                 this.monDataContainer.ReadSnapshots();
@@ -287,8 +286,7 @@ namespace WelnoTro
 								// The row index equals the output index because rows are added or
 								// reused in the same order as BinaryOutputs.
 								ListViewItem item = RightListView.Items[i0];
-								Color yellow = Color.Yellow;
-								item.BackColor = yellow;
+								item.BackColor = Color.Yellow;
 								// One differing "v0" is enough to highlight the row, so the scan
 								// stops here.
 								break;
@@ -427,8 +425,7 @@ namespace WelnoTro
 								// The row index matches the counter index because rows follow the
 								// order of Counters.
 								ListViewItem item = RightListView.Items[i0];
-								Color yellow = Color.Yellow;
-								item.BackColor = yellow;
+								item.BackColor = Color.Yellow;
 								break;
 							}
 						}
@@ -596,7 +593,6 @@ namespace WelnoTro
                         else
                         {
                             //Front - podmiana tylko wartości
-                            int col = 0;
                             item = RightListView.Items[i0];
 
                             // Rows for snapshots that cannot be edited are greyed out, and the
@@ -607,12 +603,9 @@ namespace WelnoTro
                             if (StatusVisible && item.SubItems.Count < 8)
                                 item.SubItems.Add("").Tag = snp;
 
-                            col = 1;
                             item.SubItems[1].Text = comboBoxSnapshotSpace.GetItemText(comboBoxSnapshotSpace.Items[SpaceToSpaceComboIndex(snp.Space)]);
 
-                            col = 2;
                             item.SubItems[2].Text = snp.HexAddress ? string.Format("{0:X}#H", snp.Address).ToUpper() : Convert.ToString(snp.Address) + "#D";
-                            col = 3;
                             item.SubItems[3].Text = Mon_Utils.SnapshotTypeToString(snp.Type);
                             if (snp.Type == Snapshot_type.SNTYPE_INT16 ||
                                 snp.Type == Snapshot_type.SNTYPE_UINT16 ||
@@ -623,15 +616,12 @@ namespace WelnoTro
                                 snp.Type == Snapshot_type.SNTYPE_DOUBLE ||
                                 snp.Type == Snapshot_type.SNTYPE_FLOAT)
                             {
-                                col = 4;
                                 item.SubItems[4].Text = snp.MaskString;
                             }
                             else
                             {
-                                col = 4;
                                 item.SubItems[4].Text = "";
                             }
-                            col = 5;
                             item.SubItems[5].Text = Mon_Utils.GetRepString(snp.Repr);
                             if (snp.NoError)
                             {
@@ -640,7 +630,6 @@ namespace WelnoTro
                                 {
                                     snpText = string.Format("{0}->{1}", snp.GetValue(), snp.GetNewValue());
                                 }
-                                col = 6;
                                 item.SubItems[6].Text = snpText;
                                 if (StatusVisible)
                                 {
@@ -655,30 +644,25 @@ namespace WelnoTro
                                         {
                                             stan = snp.StatusName_true;
                                         }
-                                        col = 7;
                                         item.SubItems[7].Text = stan;
                                     }
                                     else
                                     {
-                                        col = 7;
                                         item.SubItems[7].Text = "";
                                     }
                                 }
                             }
                             else
                             {
-                                col = 6;
                                 item.SubItems[6].Text = "??";
                                 if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
-                                        col = 7;
                                         item.SubItems[7].Text = "??";
                                     }
                                     else
                                     {
-                                        col = 7;
                                         item.SubItems[7].Text = "";
                                     }
                                 }
@@ -818,7 +802,6 @@ namespace WelnoTro
                         else
                         {
                             //Front - podmiana tylko wartości
-                            int col = 0;
                             // A refresh reuses rows by position, so BuildInSnapshots must keep the
                             // order it had when the rows were created.
                             item = RightListView.Items[i0];
@@ -837,7 +820,6 @@ namespace WelnoTro
                                 {
                                     snpText = string.Format("{0}->{1}", snp.GetValue(), snp.GetNewValue());
                                 }
-                                col = 1;
                                 item.SubItems[1].Text = snpText;
                                 if (StatusVisible)
                                 {
@@ -852,30 +834,25 @@ namespace WelnoTro
                                         {
                                             stan = snp.StatusName_true;
                                         }
-                                        col = 2;
                                         item.SubItems[2].Text = stan;
                                     }
                                     else
                                     {
-                                        col = 2;
                                         item.SubItems[2].Text = "";
                                     }
                                 }
                             }
                             else
                             {
-                                col = 1;
                                 item.SubItems[1].Text = "??";
                                 if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
-                                        col = 2;
                                         item.SubItems[2].Text = "??";
                                     }
                                     else
                                     {
-                                        col = 2;
                                         item.SubItems[2].Text = "";
                                     }
 
@@ -1007,7 +984,6 @@ namespace WelnoTro
                         else
                         {
                             //Front - podmiana tylko wartości
-                            int col = 0;
                             // A refresh overwrites existing rows by index, in the same order as
                             // FlowSnapshots.
                             item = RightListView.Items[i0];
@@ -1023,7 +999,6 @@ namespace WelnoTro
                                 {
                                     snpText = string.Format("{0}->{1}", snp.GetValue(), snp.GetNewValue());
                                 }
-                                col = 1;
                                 item.SubItems[1].Text = snpText;
                                 if (StatusVisible)
                                 {
@@ -1038,30 +1013,25 @@ namespace WelnoTro
                                         {
                                             stan = snp.StatusName_true;
                                         }
-                                        col = 2;
                                         item.SubItems[2].Text = stan;
                                     }
                                     else
                                     {
-                                        col = 2;
                                         item.SubItems[2].Text = "";
                                     }
                                 }
                             }
                             else
                             {
-                                col = 1;
                                 item.SubItems[1].Text = "??";
                                 if (StatusVisible)
                                 {
                                     if (snp.Space == 1 || snp.Space == 2)
                                     {
-                                        col = 2;
                                         item.SubItems[2].Text = "??";
                                     }
                                     else
                                     {
-                                        col = 2;
                                         item.SubItems[2].Text = "";
                                     }
 

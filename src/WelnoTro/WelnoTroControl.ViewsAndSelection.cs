@@ -643,8 +643,7 @@ namespace WelnoTro
                             {
                                 // Yellow is set only when the mode differs. This code never sets
                                 // the colour back.
-                                System.Drawing.Color color = System.Drawing.Color.Yellow;
-                                BIItemView.BackColor = color;
+                                BIItemView.BackColor = System.Drawing.Color.Yellow;
                             }
                 }
             }
@@ -777,8 +776,7 @@ namespace WelnoTro
                         for (loop2 = 0; loop2 < nn.Attributes.Count; loop2++)   //check modyfity 
                             if (nn.Attributes[loop2].LocalName == "v0" && nn.InnerText != nn.Attributes[loop2].InnerText)
                             {
-                                System.Drawing.Color color = System.Drawing.Color.Yellow;
-                                AIItemView.BackColor = color;
+                                AIItemView.BackColor = System.Drawing.Color.Yellow;
                             }
 
                 }

@@ -129,10 +129,9 @@ namespace WelnoTro
                 RightListView.EndUpdate();
 
 
-                MtcTransfer mTransfer = transfer;
-                if (mTransfer != null)
+                if (transfer != null)
                 {
-                    EP = mTransfer.HostEndPoint;
+                    EP = transfer.HostEndPoint;
             	
                     String strHostIP = EP.Address.ToString();
                     IPAddress TargetIP = MtcTransfer.GetTargetIP(MXCurrentDoc.DocumentElement);
@@ -151,14 +150,12 @@ namespace WelnoTro
                 if(EP == null)
                     EP = new IPEndPoint(IPAddress.Any,7110);
                 EP.Address = new IPAddress(0);
-                MtcTransfer mTransfer = transfer;
-                if (mTransfer != null)
-                    mTransfer.HostEndPoint = EP;
+                if (transfer != null)
+                    transfer.HostEndPoint = EP;
             }
             // The transfer's gprs data is cleared on every node change, whichever branch ran.
-            MtcTransfer mTransfer1 = transfer;
-            if (mTransfer1 != null)
-                mTransfer1.data.gprs.Clear();
+            if (transfer != null)
+                transfer.data.gprs.Clear();
             MonTreeView.Focus();
             return "";
             #endregion
@@ -194,10 +191,9 @@ namespace WelnoTro
 
             if (state == ConnState.ACTIVE || state == ConnState.CONNECTED)
             {
-                MonContainer monData = monDataContainer;
-                if (monData.RefreshInterval < 60)
+                if (monDataContainer.RefreshInterval < 60)
                 {
-                    monData.RefreshInterval =60;
+                    monDataContainer.RefreshInterval =60;
 
                     if (CurrentNode != null)
                     {
@@ -217,8 +213,7 @@ namespace WelnoTro
             // below the floor enforced above.
             if (state == ConnState.ACTIVE || state == ConnState.CONNECTED) min_interval = 60;
             else min_interval = 1;
-            decimal temp_min =  (decimal) min_interval;
-            textRefreshInterval.Minimum = temp_min;        
+            textRefreshInterval.Minimum = min_interval;
         }
 
         public bool GetMtcDoc(XmlDocument lXMLdoc, XmlNode lXmlNode)
@@ -272,7 +267,7 @@ namespace WelnoTro
         {
             // Ten passes, each adding one binary input, one binary output, one counter and one
             // analog input, giving ten of each.
-            UInt32 i = Convert.ToUInt32(10);
+            UInt32 i = 10;
             do
             {
                 monDataContainer.BinaryInputs.Add(new CBinaryIOItem());

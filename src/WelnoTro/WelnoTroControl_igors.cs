@@ -57,7 +57,7 @@ namespace WelnoTro
 									{
 										// Both Value and Text are set so the control shows the
 										// current interval the moment it appears.
-										textRefreshInterval.Value = (decimal)monDataContainer.RefreshInterval;
+										textRefreshInterval.Value = monDataContainer.RefreshInterval;
 										textRefreshInterval.Text = monDataContainer.RefreshInterval.ToString();
 										textRefreshInterval.Left = subItem.Bounds.Left + 3;
 										textRefreshInterval.Top = subItem.Bounds.Top + 2;
@@ -98,7 +98,7 @@ namespace WelnoTro
 								// Only the requested state is toggled here. RefreshViewRequest
 								// asks for the list to be redrawn, and the live Value is not
 								// touched.
-								Item.NewValue = (Item.Value == false) ? true : false;
+								Item.NewValue = !Item.Value;
 								RefreshViewRequest = true;
 							}
 						}
@@ -319,8 +319,7 @@ namespace WelnoTro
 									// In space 1 (the space given to binary outputs), a
 									// double-click toggles the bit instead of opening an editor. A
 									// zero value requests 1 and any non-zero value requests 0.
-									bool newValue = snap.IsZero ? true : false;
-									snap.NewValue = (newValue == false) ? ((uint)0) : ((uint)1);
+									snap.NewValue = snap.IsZero ? 1UL : 0UL;
 								}
 								else
 								{
